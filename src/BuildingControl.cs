@@ -40,6 +40,9 @@ public class BuildingControl : EntityBase
 	{
 		if (!_init)
 			return;
+		// The HUD lives under UIRoot, outside this object.
+		if (SelfHud)
+			Destroy(SelfHud.gameObject);
     }
     /// <summary>
     /// The HUD lives outside this object, so its visibility is mirrored here.

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using DorvoTo;
 using DG.Tweening;
 using UnityEngine.UI;
-using EnumDefine = MobileBaseCommon.EnumDefine;
 
 public class DialogBattle : UGUIDialogBase
 {
@@ -378,7 +377,7 @@ public class DialogBattle : UGUIDialogBase
                 // 判断评分提示
                 if (MagicSDKUtil.NeedToShowRateBoard())
                 {
-                    UGUIDialogManager.Instance.GetInstance<DialogRate>().ShowPanel();
+                    UGUIDialogManager.Instance.GetInstance<DialogRate>().ShowPanel(true);
                 }
                 else
                 {
@@ -701,13 +700,13 @@ public class DialogBattle : UGUIDialogBase
                 MonsterResultRankingItemList[gameResult.monsterTeamInfo[i].PlayerRank].SetRankInfo(gameResult.monsterTeamInfo[i]);
 
 
-                if (GameDBConfig.Instance.m_playerDataDic.TryGetValue(gameResult.monsterTeamInfo[i].PlayerEID, out _toGetPlayerData))
+                if (GameDBConfig.Instance.m_playerDataDic.TryGetValue(gameResult.monsterTeamInfo[i].PlayerModelId, out _toGetPlayerData))
                 {
                     ImgMonsterWinList[i].image.sprite = Resources.Load<Sprite>("UI/PlayerModelIcon/" + _toGetPlayerData.arrowIcon);
                 }
                 else
                 {
-                    Debug.LogError("不包含modelid" + gameResult.monsterTeamInfo[i].PlayerEID);
+                    Debug.LogError("不包含modelid" + gameResult.monsterTeamInfo[i].PlayerModelId);
                 }
             }
 
@@ -715,13 +714,13 @@ public class DialogBattle : UGUIDialogBase
             {
                 CarResultRankingItemList[gameResult.carTeamInfo[i].PlayerRank].SetRankInfo(gameResult.carTeamInfo[i]);
 
-                if (GameDBConfig.Instance.m_playerDataDic.TryGetValue(gameResult.carTeamInfo[i].PlayerEID, out _toGetPlayerData))
+                if (GameDBConfig.Instance.m_playerDataDic.TryGetValue(gameResult.carTeamInfo[i].PlayerModelId, out _toGetPlayerData))
                 {
                     ImgCarWinList[i].image.sprite = Resources.Load<Sprite>("UI/PlayerModelIcon/" + _toGetPlayerData.arrowIcon);
                 }
                 else
                 {
-                    Debug.LogError("不包含modelid" + gameResult.carTeamInfo[i].PlayerEID);
+                    Debug.LogError("不包含modelid" + gameResult.carTeamInfo[i].PlayerModelId);
                 }
             }
 

@@ -129,9 +129,11 @@ public class DialogLogin : UGUIDialogBase
     }
     public void err(string s)
     {
+        TxtConnectState.Text = s;
     }
     public void info(string s)
     {
+        TxtConnectState.Text = s;
     }
     
 

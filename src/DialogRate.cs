@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DorvoTo;
-using MySpace;
 using UnityEngine.UI;
 using System;
 

@@ -262,7 +262,7 @@ public class PlayerControl : EntityBase {
             .Append(transform.DOLocalMove(newPos3, 0.14f)).Append(transform.DOLocalMove(newPos4, 0.18f)).Append(transform.DOLocalMove(newPos5, 0.14f))
             .Append(transform.DOLocalMove(newPos6, 0.1f)).InsertCallback(0.48f, () =>
             {
-                ParticleManager.Instance.PlayMonsterFallEffect(SelfPosition);
+                ParticleManager.Instance.PlayMonsterFallEffect(SelfPosition,1f);
             }).InsertCallback(0.80f, () =>
             {
                 ParticleManager.Instance.PlayMonsterFallEffect(SelfPosition,0.5f);
@@ -326,8 +326,12 @@ public class PlayerControl : EntityBase {
     /// <param name="bIsShow"></param>
     public void ShowTransParentState(bool bIsShow)
     {
-      
-
+        if (SelfModel == null || SelfModel.Material == null)
+        {
+            return;
+        }
+        SelfModel.Material.shader = MBSingleton<ShaderManager>.Instance.ChangeShader(
+            bIsShow ? ShaderManager.ShaderType.PlayerTransparent : ShaderManager.ShaderType.Standard);
     }
 
     private bool bIsHurt;

@@ -1,0 +1,25 @@
+using DorvoTo;
+using KBEngine;
+using UnityEngine;
+
+/// <summary>
+/// The start class, put on the first scene's object: loads the tables, sets up the server
+/// connection and the SDK, then opens the login scene.
+/// </summary>
+public class GameMain : MonoBehaviour
+{
+    public string ServerIp = "127.0.0.1";
+    public int ServerPort = 20013;
+
+    void Start()
+    {
+        GameDBConfig.Instance.LoadAll();
+        building_property_db_cs.Instance.Load();
+
+        new KBEngineApp(new KBEngineArgs { ip = ServerIp, port = ServerPort });
+        MBSingleton<KBEManager>.Instance.Init();
+
+        gameObject.AddComponent<InitMagicSDK>();
+        MBSingleton<HQSceneManager>.Instance.ChangeScene<LoginScene>();
+    }
+}
