@@ -8,6 +8,7 @@ using UnityEngine;
 public class EntityManager : MBSingleton<EntityManager>
 {
     private Dictionary<int, EntityBase> _entityDic = new Dictionary<int, EntityBase>();
+    private Dictionary<int, EntityBase> _removedDic = new Dictionary<int, EntityBase>();
 
     public EntityManager()
     {
@@ -36,9 +37,23 @@ public class EntityManager : MBSingleton<EntityManager>
             return null;
         }
 
-        GameObject go = Instantiate(prefab, pos, Quaternion.Euler(0, rotY, 0));
-        go.name = modelName + "_" + id;
-        EntityBase entityBase = go.GetComponent<EntityBase>();
+        // An entity that comes back (reborn) is the one removed before, as a spawn pool gives it back.
+        EntityBase entityBase;
+        GameObject go;
+        if (_removedDic.TryGetValue(id, out entityBase) && entityBase && entityBase.ModelId == modelId)
+        {
+            go = entityBase.gameObject;
+            go.transform.position = pos;
+            go.transform.rotation = Quaternion.Euler(0, rotY, 0);
+            go.SetActive(true);
+        }
+        else
+        {
+            go = Instantiate(prefab, pos, Quaternion.Euler(0, rotY, 0));
+            go.name = modelName + "_" + id;
+            entityBase = go.GetComponent<EntityBase>();
+        }
+        _removedDic.Remove(id);
         entityBase.SetId(id);
         entityBase.SetEntityType(modelId);
 
@@ -60,7 +75,7 @@ public class EntityManager : MBSingleton<EntityManager>
     }
 
     /// <summary>
-    /// Hides the entity and forgets it. The object is kept, so its control stays readable (onReborn).
+    /// Hides the entity. The object is kept: its control stays readable, and a re-add of the id takes it back (onReborn).
     /// </summary>
     public bool RemoveEntityById(int id)
     {
@@ -70,6 +85,7 @@ public class EntityManager : MBSingleton<EntityManager>
             return false;
         }
         _entityDic.Remove(id);
+        _removedDic[id] = entityBase;
         if (entityBase)
         {
             entityBase.gameObject.SetActive(false);

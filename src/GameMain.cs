@@ -19,6 +19,8 @@ public class GameMain : MonoBehaviour
         new KBEngineApp(new KBEngineArgs { ip = ServerIp, port = ServerPort });
         MBSingleton<KBEManager>.Instance.Init();
 
+        // Kept, so the scene change does not take InitMagicSDK away before its Start.
+        DontDestroyOnLoad(gameObject);
         gameObject.AddComponent<InitMagicSDK>();
         MBSingleton<HQSceneManager>.Instance.ChangeScene<LoginScene>();
     }

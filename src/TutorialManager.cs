@@ -206,7 +206,7 @@ public class TutorialManager : MBSingleton<TutorialManager>
             // indexer expects that key to still be present.
             EntityBase entityBase = _toDetectEntityBaseDic[-1];
             entityBase.gameObject.SetActive(false);
-            _toDetectEntityBaseDic.Remove(entityBase.Id);
+            _toDetectEntityBaseDic.Remove(entityBase.ModelId);
         }
     }
 

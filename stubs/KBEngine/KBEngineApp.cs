@@ -76,7 +76,8 @@ namespace KBEngine
                 Event.fireOut("onConnectionState", false);
                 return;
             }
-            server.Login(this, username, password);
+            // Sent over the connection: the server answers on a later frame, not within the request's frame.
+            post(() => server.Login(this, username, password));
         }
 
         internal void callServer(Entity entity, string method, object[] args)

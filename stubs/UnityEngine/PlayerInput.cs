@@ -81,6 +81,12 @@ namespace UnityEngine
             foreach (GameObject root in Roots())
                 DumpCanvases(root.transform, sb);
             sb.Append("world:\n");
+            Camera cam = Camera.main;
+            if (cam)
+            {
+                Vector3 p = cam.transform.position, r = cam.transform.eulerAngles;
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "  camera ({0:F1}, {1:F1}, {2:F1}) rot ({3:F0}, {4:F0}, {5:F0})\n", p.x, p.y, p.z, r.x, r.y, r.z));
+            }
             foreach (GameObject root in Roots())
                 DumpWorld(root.transform, sb);
             return sb.ToString();
@@ -118,6 +124,7 @@ namespace UnityEngine
                 Button button = t.GetComponent<Button>();
                 Slider slider = t.GetComponent<Slider>();
                 Text text = t.GetComponent<Text>();
+                Image image = t.GetComponent<Image>();
                 if (input && input.enabled)
                     line = " [input]: " + input.text;
                 else if (button && button.enabled)
@@ -126,10 +133,25 @@ namespace UnityEngine
                     line = " [slider]: " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
                 else if (text && text.enabled && text.text.Length > 0)
                     line = ": " + text.text.Replace("\n", " ");
+                else if (image && image.enabled && image.sprite)
+                {
+                    // A row of like images (life bars) shows as one line with its count.
+                    int n = 1;
+                    for (; i + 1 < parent.childCount && SameImage(parent.GetChild(i + 1), image.sprite.name); i++)
+                        n++;
+                    line = " [image" + (n > 1 ? " x" + n : "") + "]: " + image.sprite.name;
+                }
                 if (line != null)
                     sb.Append("  ").Append(t.name).Append(line).Append('\n');
                 DumpControls(t, sb);
             }
+        }
+
+        static bool SameImage(Transform t, string sprite)
+        {
+            Image image = t.GetComponent<Image>();
+            return t.gameObject.activeSelf && t.childCount == 0 && !t.GetComponent<Button>() && !t.GetComponent<Text>()
+                && image && image.enabled && image.sprite && image.sprite.name == sprite;
         }
 
         // The topmost active objects that have a collider or a renderer (an entity, not its model parts).

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// J8, J9, J10, J12, J19, J20: a match played through the host as a user would.
+public class BattleTests
+{
+    const string Join = "wait 3; type InputFieldPlayerName Bob; click ButtonJoin";
+    // The first match over (monster, lost), back home, then the second match of the account (car).
+    static string SecondMatch(int match)
+    {
+        return Join + "; wait " + (match + 13) + "; click PanelResult; click ButtonBack; wait 2; click ButtonJoin";
+    }
+
+    static string Run(string script, int match, string prefs = null)
+    {
+        return GameRun.Play(prefs ?? GameRun.NewPrefs("NeedTutorise\ti\t0\n"), script, "--match", match.ToString());
+    }
+
+    static string Screens(int count, float step)
+    {
+        return string.Join("; ", Enumerable.Repeat("wait " + step.ToString(CultureInfo.InvariantCulture) + "; screen", count));
+    }
+
+    static List<string> ScreensOf(string output)
+    {
+        return output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToList();
+    }
+
+    static float[] Pos(string screen, string name)
+    {
+        Match m = Regex.Match(screen, "  " + name + @"\S* \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+        Assert.True(m.Success, name + " not on screen");
+        return Enumerable.Range(1, 3).Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    [Fact]
+    public void J8_EnteringShowsMapTeamTipCountdownThenThePlayerMovesFollowed()
+    {
+        List<string> s = ScreensOf(Run(Join + "; wait 4.5; screen; click ButtonNextTip; screen; " + Screens(2, 1) + "; wait 4; screen", 30));
+        string entered = s[0];
+        Assert.Contains("TextCountDownTips: 3", entered);
+        Assert.Contains("TextTrueTeam: Monster  Team", entered);
+        Assert.Contains("ImgTip [image]: tip_monster_1", entered);
+        Assert.Contains("PlayerNameText: Bob", entered);
+        Assert.Contains("TextDescriptionTip: Destroy the whole city", s[1]);
+        Assert.Contains("TextCountDownTips: 2", s[2]);
+        Assert.Contains("TextCountDownTips: 1", s[3]);
+        // Every map building is there, each with its own id.
+        List<string> buildings = Regex.Matches(entered, @"  (building_\d+_\d+) ").Select(m => m.Groups[1].Value).ToList();
+        Assert.Equal(20, buildings.Distinct().Count());
+        Assert.Equal(new float[] { -20, 0, -4 }, Pos(entered, "monster_1_"));
+        string later = s.Last();
+        Assert.Contains("GamingRankName: Bob", later);
+        float[] player = Pos(later, "monster_1_"), cam = Pos(later, "camera");
+        Assert.True(player[2] < -8, "the player did not move");
+        Assert.True(System.Math.Abs(cam[0] - player[0]) + System.Math.Abs(cam[2] + 10 - player[2]) < 0.2f, "the camera does not follow");
+    }
+
+    [Fact]
+    public void J9_TurnStaysInBoundsAndBoostCoolsDown()
+    {
+        string output = Run(Join + "; wait 9; click ButtonLeft; wait 1; screen; wait 4; screen; click ButtonAccelerate; wait 0.2; screen; wait 3; screen; wait 10.5; screen", 40);
+        List<string> s = ScreensOf(output);
+        float[] turned = Pos(s[0], "monster_1_"), bound = Pos(s[1], "monster_1_");
+        Assert.True(turned[0] < -20.5f && turned[2] > -10, "did not turn to -x");
+        Assert.Equal(turned[2], bound[2]);
+        Assert.InRange(bound[0], -29f, -28f);
+        Assert.Contains("[audio] monster_accelerate", output);
+        Assert.Contains("chixu [image]: chixu", s[2]);
+        Assert.Contains("ButtonAccelerate [button] (disabled)", s[3]);
+        Assert.Contains("TextCool: 10", s[3]);
+        Assert.Contains("ButtonAccelerate [button]\n", s[4]);
+        Assert.DoesNotContain("TextCool", s[4]);
+    }
+
+    [Fact]
+    public void J10_DrivingIntoBuildingsSmashesThemAndRaisesWarnings()
+    {
+        // The car drives north, west, south and east through ten buildings.
+        string route = "wait 11.75; click ButtonLeft; wait 13.2; click ButtonLeft; wait 8.1; click ButtonLeft; " + Screens(14, 1);
+        string output = Run(SecondMatch(50) + "; " + route + "; server call player BuildingDestroyByServer 1 3 80; " + Screens(8, 1), 50);
+        List<string> s = ScreensOf(output);
+        string first = s[0];
+        Assert.Contains("baoza(Clone)", first);
+        Assert.Contains("fragments_", first);
+        Assert.Contains("TextWarningTip: City Damage Reached 40%", string.Join("", s));
+        Assert.Contains(s, x => x.Contains("TextWarningTip: Stop Destroying Buildings!"));
+        string done = s[13];
+        Assert.Contains("SliderDestroyProgress [slider]: 0.5\n", done);
+        Assert.Contains("TxtDmgProgress: 50%", done);
+        Assert.Matches(@"GamingRankName: Bob\n  GamingRankScore: [1-9]\d+\n", done);
+        Assert.Equal(10, Regex.Matches(output.Substring(output.LastIndexOf("click ButtonJoin")), @"\[audio\] building_explode").Count);
+        foreach (string p in new[] { "60", "80" })
+            Assert.Contains(s, x => x.Contains("TextWarningTip: City Damage Reached " + p + "%"));
+        Assert.Contains(s, x => x.Contains("TxtDmgProgress: 80%"));
+    }
+
+    [Fact]
+    public void J12_ResultRanksGrowthPanelAndBackToMain()
+    {
+        string prefs = GameRun.NewPrefs("NeedTutorise\ti\t0\n");
+        string output = Run(Join + "; wait 28; screen; click PanelResult; screen; click ButtonBack; wait 2; screen; click ButtonJoin; wait 28; screen; "
+                            + "click PanelResult; click ButtonToGrowthPanel; wait 1; screen; click ButtonGameOverToMain; wait 1; screen", 15, prefs);
+        List<string> s = ScreensOf(output);
+        Assert.Contains("TextLose: DEFEAT", s[0]);
+        Assert.Contains("TextGameOver: CAR TEAM WIN", s[0]);
+        Assert.Contains("ImgCarWin3 [image]: car_1", s[0]);
+        Assert.Matches(@"TextMonsterTeam: MONSTER TEAM\n  ResultRankName: Bob\n  ResultRankScore: \d+\n  ResultRankName: Robot 1", s[1]);
+        Assert.Matches(@"TextCarTeam: CAR TEAM\n(  ResultRank\w+: [^\n]+\n){8}", s[1]);
+        Assert.Contains("DialogMain", s[2]);
+        Assert.Contains("TextWin: VICTORY", s[3]);
+        Assert.Contains("TextPlayerName: Bob", s[4]);
+        Assert.Contains("ImageCarModel [image]: car_1", s[4]);
+        Assert.Matches(@"TextAddGold: \+5\d", s[4]);
+        Assert.Contains("ButtonJoin [button]", s[5]);
+        Assert.Contains("PlayTimeTrack\ti\t1", File.ReadAllText(prefs));
+    }
+
+    [Fact]
+    public void J19_EverySoundPlayedIsInTheAudioTable()
+    {
+        string output = Run(Join + "; wait 9; click ButtonAccelerate; server call player onDisable 2; server call player onDisable 3; "
+                            + "server call 1 forceMov -20 0 0; wait 12", 15);
+        foreach (string sound in new[] { "building_explode", "monster_accelerate", "monster_die", "car_explode", "monster_hit", "lose" })
+            Assert.Contains("[audio] " + sound + "\n", output);
+        Assert.DoesNotContain("[error]", output);
+    }
+
+    [Fact]
+    public void J20_TheCenterBuildingsHudShowsItsHpBars()
+    {
+        string output = Run(Join + "; wait 10; screen", 30);
+        // Only the center building has HP in the table (3); the map buildings' HUDs show none.
+        Assert.Matches(@"Hud\n(  [^\n]*\n)*  ImgLife0 \[image x3\]: life\n", output);
+        Assert.DoesNotContain("[image x10]", output);
+    }
+}

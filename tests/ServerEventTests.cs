@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using DorvoTo;
+using KBEngine;
+using UnityEngine;
+using Xunit;
+
+// J11 (what the server makes happen in a battle) and J16 (reconnect), made to happen by typed server lines.
+[Collection("LoginInProcess")]
+public class ServerEventTests
+{
+    const string Prefs = "NeedTutorise\ti\t0\n";
+
+    static Vector3 Pos(string screen, string name)
+    {
+        Match m = Regex.Match(screen, "  " + name + @" \((\S+), (\S+), (\S+)\)");
+        Assert.True(m.Success, name + " not on screen");
+        Func<int, float> f = i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+        return new Vector3(f(1), f(2), f(3));
+    }
+
+    static int Buildings(string screen)
+    {
+        return Regex.Matches(screen, @"^  building_\d+_\d+ ", RegexOptions.Multiline).Count;
+    }
+
+    [Fact]
+    public void BattleEventsFromTheServerShowInTheMatch()
+    {
+        string[] s = GameRun.Play(GameRun.NewPrefs(Prefs),
+            "wait 3; click ButtonJoin; wait 12; server call player showKillerMsg \"Robot 2\" 0 Player 1; server set player Score 77; "
+            + "server call player refreshRankInfo 1,3,2,4,5,6; server call player BroadCastProtectWallDestroyMsg; server call player onDisable 7; "
+            + "server call player SyncRobotData 2 500 -300 90; wait 0.2; screen; server call player forceRotate 0 90 0; wait 1; screen; wait 1; screen; "
+            + "server call player onDirection; wait 1; screen; server call player forceMov -25 0 -16; wait 0.12; screen; wait 2; screen; "
+            + "server call player onDisable 1; wait 0.2; screen; server call player onReborn 1; wait 0.3; screen; wait 1; screen; "
+            + "wait 10; click PanelResult; click ButtonBack; wait 3; click ButtonJoin; wait 12; server call player onDisable 1; wait 0.2; screen; "
+            + "server stopclock; wait 8", "--match", "20").Split("> screen");
+
+        Assert.Contains("TextKiller: Robot 2\n  TextKillVerb: killed\n  TextVictim: Player", s[1]);
+        Assert.Contains("TextSelfScore: SCORE:77", s[1]);
+        Assert.Contains("GamingRankName: Player\n  GamingRankScore: 77\n  GamingRankName: Robot 2\n", s[1]);
+        Assert.Contains("TextWarningTip: Core Building In Danger", s[1]);
+        Assert.Contains("loubaoza(Clone) (0.0, 0.0, 0.0)", s[1]);
+        Assert.True(Pos(s[1], "monster_2_2").x > 4);
+        Assert.Contains("IconImg [image]: cylinder_empire_Icon", s[2]);
+        Vector3 turned = Pos(s[3], "monster_1_1") - Pos(s[2], "monster_1_1");
+        Assert.True(turned.x > 2 && Mathf.Abs(turned.z) < 0.1f);
+        Vector3 random = Pos(s[4], "monster_1_1") - Pos(s[3], "monster_1_1");
+        Assert.True(Mathf.Abs(random.x) < 1 && Mathf.Abs(random.z) > 0.5f);
+        Assert.True(Pos(s[5], "monster_1_1").y > 0);
+        Assert.Equal(0, Pos(s[6], "monster_1_1").y);
+        Assert.Contains("effect_chengtu(Clone)", s[6]);
+        Assert.Contains("guaishoubaoza(Clone)", s[7]);
+        Assert.Contains("TextCountDown: 10", s[7]);
+        Assert.DoesNotContain("monster_1_1", s[7]);
+        Assert.Contains("PlayerNameText: Player", s[8]);
+        Vector3 reborn = Pos(s[9], "monster_1_1"), camera = Pos(s[9], "camera");
+        Assert.True((reborn - Pos(s[8], "monster_1_1")).magnitude > 1);
+        Assert.Equal(reborn.x, camera.x, 1);
+        Assert.Contains("TextCountDown: 5", s[10]);
+        Assert.Contains("IconImg [image]: monster_1", s[10]);
+        Assert.Contains("IconImg [image]: monster_2", s[10]);
+        string end = s[10].Substring(s[10].IndexOf("> server stopclock"));
+        Assert.Contains("[error] disconnect from battle scene", end);
+        Assert.Contains("hq=======connect success now", end);
+    }
+
+    [Fact]
+    public void ReconnectGoesStraightBackIntoTheMatchWithItsMap()
+    {
+        string[] s = GameRun.Play(GameRun.NewPrefs(Prefs),
+            "wait 3; click ButtonJoin; wait 12; screen; server drop; wait 1; screen; wait 3; screen", "--match", "60").Split("> screen");
+
+        Assert.Contains("reconnect_success", s[1]);
+        Assert.Contains("PlayerNameText: Player", s[2]);
+        Assert.Contains("TextTargetTip: DESTROY THE CITYS!", s[2]);
+        Assert.DoesNotContain("TextTrueTeam", s[2]);
+        Assert.Equal(Buildings(s[1]), Buildings(s[2]));
+        Assert.Contains("center_building_7", s[3]);
+        Assert.Contains("car_1_6", s[3]);
+    }
+
+    [Fact]
+    public void MessengerRejectsOtherSignaturesAndForgetsRemovedListeners()
+    {
+        Messenger m = new Messenger();
+        int got = 0;
+        Messenger.Callback<int> add = v => got += v;
+        m.AddEventListener("e", add);
+        Assert.Throws<ListenerException>(() => m.AddEventListener<string>("e", x => { }));
+        Assert.Throws<ListenerException>(() => m.RemoveEventListener("e", () => { }));
+        Assert.Throws<BroadcastException>(() => m.BroadCastEventMsg("e", "x"));
+        m.BroadCastEventMsg("e", 2);
+        Assert.Equal(2, got);
+        m.RemoveEventListener("e", add);
+        m.BroadCastEventMsg("e", "nobody listens now");
+        m.AddEventListener<string>("e", x => { });
+    }
+
+    [Fact]
+    public void EnterLeaveQueueDropsRepeatedEntersAndSendsEntersFirst()
+    {
+        List<string> seen = new List<string>();
+        Messenger.Callback<Entity> onEnter = e => seen.Add("enter " + e.id);
+        Messenger.Callback<Entity> onLeave = e => seen.Add("leave " + e.id);
+        Messenger.Instance.AddEventListener("onEnterWorld", onEnter);
+        Messenger.Instance.AddEventListener("onLeaveWorld", onLeave);
+        KBEManager kbe = MBSingleton<KBEManager>.Instance;
+        Entity a = new Entity { id = 901 }, b = new Entity { id = 902 };
+
+        kbe.BeginUpdateEntities();
+        kbe.onLeaveWorld(a);
+        kbe.onEnterWorld(a);
+        kbe.onEnterWorld(b);
+        kbe.onEnterWorld(a);
+        Player.Step(0.15f);
+        kbe.StopUpdateEntities();
+        Messenger.Instance.RemoveEventListener("onEnterWorld", onEnter);
+        Messenger.Instance.RemoveEventListener("onLeaveWorld", onLeave);
+
+        Assert.Equal(new[] { "enter 901", "enter 902", "leave 901" }, seen);
+    }
+}
