@@ -6,14 +6,14 @@ using KBEngine;
 using UnityEngine;
 using Xunit;
 
-// Runs the game in this process: alone, so no other test's frames run meanwhile.
-[CollectionDefinition("LoginInProcess", DisableParallelization = true)]
-public class LoginInProcess
+// Tests that run the game in this process share the engine stand-in: they run one at a time.
+[CollectionDefinition("InProcessGame", DisableParallelization = true)]
+public class InProcessGame
 {
 }
 
 // J1 start and login, J2 the login panel, J17 kick and drop.
-[Collection("LoginInProcess")]
+[Collection("InProcessGame")]
 public class LoginTests
 {
     const string NoTutorial = "NeedTutorise\ti\t0\n";

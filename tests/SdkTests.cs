@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // J14 rate dialog, J15 SDK, J18 test battle scene.
+[Collection("InProcessGame")]
 public class SdkTests
 {
     // Joins (first match: monster team), lets the server report a monster win, and opens the growth panel.

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 // J11 (what the server makes happen in a battle) and J16 (reconnect), made to happen by typed server lines.
-[Collection("LoginInProcess")]
+[Collection("InProcessGame")]
 public class ServerEventTests
 {
     const string Prefs = "NeedTutorise\ti\t0\n";

@@ -19,8 +19,8 @@ namespace KBEngine
         public static float EnterDelay = 1f;
 
         private const int MonsterTeam = 1, CarTeam = 0;
-        private static readonly float[][] MonsterSlots = { new[] { -20f, -4f, 180f }, new[] { 0f, -4f, 180f } };
-        private static readonly float[][] CarSlots = { new[] { 20f, 4f, 0f }, new[] { -20f, 4f, 0f }, new[] { 0f, 4f, 0f }, new[] { 10f, 0f, 90f } };
+        private static readonly float[][] MonsterSlots = { new[] { -20f, -18f, 0f }, new[] { 0f, -18f, 0f } };
+        private static readonly float[][] CarSlots = { new[] { 20f, 4f, 0f }, new[] { -20f, 4f, 0f }, new[] { 0f, 4f, 0f }, new[] { 10f, 0f, 0f } };
         private static readonly Dictionary<string, GameServer> servers = new Dictionary<string, GameServer>();
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
