@@ -61,22 +61,22 @@ public class Avatar : Entity
     #endregion
 
     #region property changes
-    public void set_Gold(object old)
+    public void set_Gold()
     {
         KBEngine.Event.fireOut("set_gold", Gold);
     }
 
-    public void set_Hp(object old)
+    public void set_Hp()
     {
         KBEngine.Event.fireOut("set_hp", this, Hp);
     }
 
-    public void set_Speed(object old)
+    public void set_Speed()
     {
         KBEngine.Event.fireOut("set_playerSpeed", this, Speed);
     }
 
-    public void set_Score(object old)
+    public void set_Score()
     {
         KBEngine.Event.fireOut("set_score", this, Score);
     }

@@ -6,9 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BattleCameraFollow : MBSingleton<BattleCameraFollow>
 {
-    public Vector3 Offset = new Vector3(0, 12, -10);
-    public Vector3 Rotation = new Vector3(50, 0, 0);
-
     private Transform _target;
 
     public BattleCameraFollow()
@@ -29,7 +26,7 @@ public class BattleCameraFollow : MBSingleton<BattleCameraFollow>
         {
             return;
         }
-        cam.transform.position = _target.position + Offset;
-        cam.transform.rotation = Quaternion.Euler(Rotation);
+        cam.transform.position = _target.position + new Vector3(0, 12, -10);
+        cam.transform.rotation = Quaternion.Euler(50, 0, 0);
     }
 }

@@ -10,7 +10,6 @@ namespace MobileBaseBattleData
     public class PlayerHud : MonoBehaviour
     {
         public UIText PlayerNameText;
-        public Vector3 ScreenOffset = new Vector3(0f, 40f, 0f);
 
         private Transform _targetTransform;
         private Camera _uiCamera;
@@ -32,12 +31,12 @@ namespace MobileBaseBattleData
             UpdatePos();
         }
 
-        public void UpdatePos()
+        private void UpdatePos()
         {
             if (!_targetTransform)
                 return;
             // The Vector2 cast drops z, so the HUD stays at z 0.
-            transform.position = (Vector2)(_uiCamera.ScreenToWorldPoint(_worldCamera.WorldToScreenPoint(_targetTransform.position)) + ScreenOffset);
+            transform.position = (Vector2)(_uiCamera.ScreenToWorldPoint(_worldCamera.WorldToScreenPoint(_targetTransform.position)) + new Vector3(0f, 40f, 0f));
         }
     }
 }

@@ -47,7 +47,6 @@ namespace DorvoTo
 
         public bool Interactable
         {
-            get { return button.interactable; }
             set { button.interactable = value; }
         }
 
@@ -60,7 +59,7 @@ namespace DorvoTo
     public class UIInputField : UIControl
     {
         private InputField _input;
-        public InputField input { get { return Need(ref _input); } }
+        private InputField input { get { return Need(ref _input); } }
 
         public string Text
         {

@@ -14,25 +14,10 @@ namespace DG.Tweening
             return new Sequence();
         }
 
-        // Kills the given tween, or every live tween whose target is the given object.
-        public static int Kill(object targetOrTween, bool complete = false)
+        // The game passes the tween itself.
+        public static void Kill(object tween)
         {
-            if (targetOrTween is Tween tween)
-            {
-                bool was = tween.active;
-                tween.Kill(complete);
-                return was ? 1 : 0;
-            }
-            int n = 0;
-            foreach (Tween t in _live.ToArray())
-            {
-                if (t.active && t.target != null && ReferenceEquals(t.target, targetOrTween))
-                {
-                    t.Kill(complete);
-                    n++;
-                }
-            }
-            return n;
+            (tween as Tween).Kill();
         }
 
         internal static void Add(Tween t)
@@ -83,48 +68,40 @@ namespace DG.Tweening
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
-            if (t != null)
-            {
-                t.onComplete = action;
-            }
+            t.onComplete = action;
             return t;
         }
     }
 
     public static class TweenExtensions
     {
-        // Stops the tween; with complete, it first jumps to its end and runs its callbacks.
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
-            if (t == null || !t.active)
+            if (t != null)
             {
-                return;
+                t.active = false;
             }
-            if (complete)
-            {
-                t.Advance(t.duration);
-            }
-            t.active = false;
         }
     }
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping)
         {
             return new Tweener(target, () => target.position, v => target.position = v, endValue, duration, snapping, false);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             return new Tweener(target, () => target.localPosition, v => target.localPosition = v, endValue, duration,
-                snapping, false);
+                false, false);
         }
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // As RotateMode.Fast: each axis takes the shorter way round.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
         {
             return new Tweener(target, () => target.rotation.eulerAngles, v => target.rotation = Quaternion.Euler(v),
-                endValue, duration, false, mode == RotateMode.Fast);
+                endValue, duration, false, true);
         }
     }
 }

@@ -7,8 +7,6 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-
     public class Tween
     {
         // Float frame times summed over a second may fall a hair short of it.
@@ -60,17 +58,12 @@ namespace DG.Tweening
             {
                 return false;
             }
-            Complete();
-            return true;
-        }
-
-        internal void Complete()
-        {
             active = false;
             if (Run(onEnd))
             {
                 Run(onComplete);
             }
+            return true;
         }
 
         internal static bool Run(TweenCallback cb)
@@ -156,13 +149,10 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            if (t != null)
-            {
-                t.inSequence = true;
-                _tweens.Add(new KeyValuePair<float, Tween>(_appendAt, t));
-                _appendAt += t.duration;
-                duration = Math.Max(duration, _appendAt);
-            }
+            t.inSequence = true;
+            _tweens.Add(new KeyValuePair<float, Tween>(_appendAt, t));
+            _appendAt += t.duration;
+            duration = Math.Max(duration, _appendAt);
             return this;
         }
 

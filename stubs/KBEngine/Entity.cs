@@ -12,7 +12,7 @@ namespace KBEngine
         public bool isRobot;
         public bool isAlive = true;
         public int modelId;
-        public bool inWorld;
+        internal bool inWorld;
 
         // Called after creation, once the first property values are set.
         public virtual void __init__()
@@ -21,7 +21,7 @@ namespace KBEngine
 
         public bool isPlayer()
         {
-            return KBEngineApp.app != null && KBEngineApp.app.entity_id == id && KBEngineApp.app.player() == this;
+            return KBEngineApp.app.player() == this;
         }
 
         public void baseCall(string methodname, params object[] arguments)

@@ -11,7 +11,7 @@ namespace KBEngine
         private static readonly Dictionary<string, List<KeyValuePair<object, string>>> outs = new Dictionary<string, List<KeyValuePair<object, string>>>();
         private static readonly Queue<KeyValuePair<string, object[]>> outQueue = new Queue<KeyValuePair<string, object[]>>();
 
-        public static bool registerOut(string eventname, object obj, string funcname)
+        public static void registerOut(string eventname, object obj, string funcname)
         {
             List<KeyValuePair<object, string>> list;
             if (!outs.TryGetValue(eventname, out list))
@@ -20,20 +20,19 @@ namespace KBEngine
             }
             list.RemoveAll(p => p.Key == obj && p.Value == funcname);
             list.Add(new KeyValuePair<object, string>(obj, funcname));
-            return true;
         }
 
         public static void fireOut(string eventname, params object[] args)
         {
-            outQueue.Enqueue(new KeyValuePair<string, object[]>(eventname, args ?? new object[0]));
+            outQueue.Enqueue(new KeyValuePair<string, object[]>(eventname, args));
         }
 
         // The game's own requests; only "login" is sent by the game.
         public static void fireIn(string eventname, params object[] args)
         {
-            if (eventname == "login" && KBEngineApp.app != null)
+            if (eventname == "login")
             {
-                KBEngineApp.app.login((string)args[0], (string)args[1], args.Length > 2 ? (byte[])args[2] : null);
+                KBEngineApp.app.login((string)args[0], (string)args[1]);
             }
             else
             {
@@ -65,13 +64,9 @@ namespace KBEngine
                         }
                         m.Invoke(target.Key, e.Value);
                     }
-                    catch (TargetInvocationException ex)
-                    {
-                        Debug.LogException(ex.InnerException ?? ex);
-                    }
                     catch (Exception ex)
                     {
-                        Debug.LogException(ex);
+                        Debug.LogException(ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex);
                     }
                 }
             }

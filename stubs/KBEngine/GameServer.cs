@@ -12,11 +12,11 @@ namespace KBEngine
 {
     public class GameServer
     {
-        // Settings.
+        // Setting.
         public static int MatchSeconds = 120;
-        public static int StartGold = 500;
+        private const int StartGold = 500;
         // Seconds from the match result to the space's entities entering; their placement follows.
-        public static float EnterDelay = 1f;
+        private const float EnterDelay = 1f;
 
         private const int MonsterTeam = 1, CarTeam = 0;
         private static readonly float[][] MonsterSlots = { new[] { -20f, -18f, 0f }, new[] { 0f, -18f, 0f } };
@@ -180,13 +180,13 @@ namespace KBEngine
             switch (method)
             {
                 case "reqMatch":
-                    ReqMatch(s, (string)args[0], System.Convert.ToInt32(args[1]), System.Convert.ToInt32(args[2]));
+                    ReqMatch(s, (string)args[0], (int)args[1], (int)args[2]);
                     break;
                 case "BuyAvatar":
-                    Buy(s, System.Convert.ToInt32(args[0]));
+                    Buy(s, (int)args[0]);
                     break;
                 case "reqCheckCollision":
-                    CheckCollision(av.Match, System.Convert.ToInt32(args[0]), System.Convert.ToInt32(args[1]), System.Convert.ToInt32(args[2]));
+                    CheckCollision(av.Match, (int)args[0], (int)args[1], (int)args[2]);
                     break;
                 case "reqAccelerate":
                     if (av.Match != null && !av.Match.Over)
@@ -198,10 +198,8 @@ namespace KBEngine
                     LeaveMatch(av);
                     break;
                 case "finishRating":
-                    SetProp(av, "Gold", av.Get("Gold") + 100);
-                    break;
                 case "newPlayerReward":
-                    SetProp(av, "Gold", av.Get("Gold") + 30);
+                    SetProp(av, "Gold", av.Get("Gold") + (method == "finishRating" ? 100 : 30));
                     break;
                 default:
                     Debug.LogWarning("GameServer: unknown request " + method);
@@ -261,20 +259,11 @@ namespace KBEngine
             av.Props["playerName"] = name;
 
             var m = new Match { Human = av, TimeLeft = MatchSeconds };
-            foreach (var row in _mapRows)
+            foreach (var map in _mapRows.GroupBy(row => I(row, "mapId")))
             {
-                List<int> ids;
-                if (!m.Standing.TryGetValue(I(row, "mapId"), out ids))
-                {
-                    m.Standing[I(row, "mapId")] = ids = new List<int>();
-                }
-                ids.Add(I(row, "buildingId"));
-                m.Total++;
+                m.Standing[map.Key] = map.Select(row => I(row, "buildingId")).OrderBy(id => id).ToList();
             }
-            foreach (var ids in m.Standing.Values)
-            {
-                ids.Sort();
-            }
+            m.Total = _mapRows.Count;
             int robot = 0;
             foreach (int t in new[] { MonsterTeam, CarTeam })
             {
@@ -357,10 +346,11 @@ namespace KBEngine
             {
                 return;
             }
-            Call(HumanSession(m), m.Human.Id, "setGameTime", (Int16)m.TimeLeft);
+            Session s = HumanSession(m);
+            Call(s, m.Human.Id, "setGameTime", (Int16)m.TimeLeft);
             var monsters = m.Entities.Where(e => e.ClassName == "Avatar" && e.Team == MonsterTeam).ToList();
             monsters.ForEach(Sync);
-            Call(HumanSession(m), m.Human.Id, "broadcastMonsterPos", monsters.Select(e => e.Get("modelId")).ToList(),
+            Call(s, m.Human.Id, "broadcastMonsterPos", monsters.Select(e => e.Get("modelId")).ToList(),
                  monsters.Select(e => e.Pos.x).ToList(), monsters.Select(e => e.Pos.z).ToList());
             if (m.TimeLeft <= 0)
             {
@@ -400,18 +390,22 @@ namespace KBEngine
             m.Over = true;
             SEntity h = m.Human;
             Session s = HumanSession(m);
-            Func<int, List<int>> ranked = team => m.Entities.Where(e => e.ClassName == "Avatar" && e.Team == team)
-                .OrderByDescending(e => e.Get("Score")).Select(e => e.Id).ToList();
             int gold = (h.Team == winner ? 50 : 20) + h.Get("Score") / 10;
-            Call(s, h.Id, "onGameOver", winner, gold, ranked(MonsterTeam), ranked(CarTeam));
+            Call(s, h.Id, "onGameOver", winner, gold, Ranked(m, MonsterTeam), Ranked(m, CarTeam));
             Call(s, h.Id, "notifyGameOver", winner);
             SetProp(h, "Gold", h.Get("Gold") + gold);
         }
 
         private void RefreshRank(Match m)
         {
-            var ids = m.Entities.Where(e => e.ClassName == "Avatar").OrderByDescending(e => e.Get("Score")).Select(e => e.Id).ToList();
-            Call(HumanSession(m), m.Human.Id, "refreshRankInfo", ids);
+            Call(HumanSession(m), m.Human.Id, "refreshRankInfo", Ranked(m, -1));
+        }
+
+        // The ids of a team's players (-1: all players), best score first.
+        private static List<int> Ranked(Match m, int team)
+        {
+            return m.Entities.Where(e => e.ClassName == "Avatar" && (team < 0 || e.Team == team))
+                .OrderByDescending(e => e.Get("Score")).Select(e => e.Id).ToList();
         }
 
         private void LeaveMatch(SEntity av)
@@ -458,8 +452,8 @@ namespace KBEngine
             {
                 return;
             }
-            Entity c = s.app.findEntity(e.Id);
-            if (c != null && c.inWorld && c == s.app.player())
+            Entity c = s.app.player();
+            if (c != null && c.id == e.Id && c.inWorld)
             {
                 e.Pos = c.position;
                 e.Dir = c.direction;
@@ -591,21 +585,19 @@ namespace KBEngine
                     {
                         return "no client connected";
                     }
-                    if (t[0] == "kick")
-                    {
-                        // The kick message comes first; the connection closes a frame later.
-                        s.Post(() =>
-                        {
-                            Event.fireOut("onKicked", (UInt16)10);
-                            s.app.post(() => Event.fireOut("onDisconnected"));
-                        });
-                    }
-                    else
-                    {
-                        s.Post(() => Event.fireOut("onDisconnected"));
-                    }
                     s.closed = true;
-                    return t[0] == "kick" ? "kicked" : "dropped";
+                    if (t[0] == "drop")
+                    {
+                        s.app.post(() => Event.fireOut("onDisconnected"));
+                        return "dropped";
+                    }
+                    // The kick message comes first; the connection closes a frame later.
+                    s.app.post(() =>
+                    {
+                        Event.fireOut("onKicked", (UInt16)10);
+                        s.app.post(() => Event.fireOut("onDisconnected"));
+                    });
+                    return "kicked";
                 case "call":
                 case "set":
                     if (s == null)
@@ -730,10 +722,6 @@ namespace KBEngine
                 }
                 return dic;
             }
-            if (type.IsEnum)
-            {
-                return Enum.Parse(type, text);
-            }
             return System.Convert.ChangeType(text, type, Inv);
         }
 
@@ -742,7 +730,7 @@ namespace KBEngine
             var tokens = new List<string>();
             var cur = new StringBuilder();
             bool quoted = false, any = false;
-            foreach (char c in line ?? "")
+            foreach (char c in line)
             {
                 if (c == '"')
                 {

@@ -11,16 +11,16 @@ namespace KBEngine
 {
     public class KBEngineArgs
     {
-        public string ip = "127.0.0.1";
-        public int port = 20013;
+        public string ip;
+        public int port;
     }
 
     public class KBEngineApp
     {
         public static KBEngineApp app;
 
-        public Dictionary<int, Entity> entities = new Dictionary<int, Entity>();
-        public int entity_id;
+        private readonly Dictionary<int, Entity> entities = new Dictionary<int, Entity>();
+        internal int entity_id;
 
         private readonly KBEngineArgs _args;
         // Messages from the server, handled on the plugin's frame (as the network thread's would be).
@@ -30,7 +30,6 @@ namespace KBEngine
         private static readonly Dictionary<string, Type> entityTypes = new Dictionary<string, Type>();
         private static readonly Dictionary<ushort, string> errors = new Dictionary<ushort, string>
         {
-            { 0, "success" },
             { 4, "wrong account name or password" },
             { 10, "kicked by the server" },
         };
@@ -55,7 +54,7 @@ namespace KBEngine
             return errors.TryGetValue(id, out text) ? text : "error " + id;
         }
 
-        public Entity player()
+        internal Entity player()
         {
             Entity e;
             return entities.TryGetValue(entity_id, out e) ? e : null;
@@ -68,7 +67,7 @@ namespace KBEngine
         }
 
         // fireIn("login"): connect to the server at ip:port and log in there.
-        internal void login(string username, string password, byte[] datas)
+        internal void login(string username, string password)
         {
             GameServer server = GameServer.Find(_args.ip, _args.port);
             if (server == null)
@@ -128,7 +127,7 @@ namespace KBEngine
             createEntity(playerId, className, props);
         }
 
-        internal Entity createEntity(int id, string className, Dictionary<string, object> props)
+        private Entity createEntity(int id, string className, Dictionary<string, object> props)
         {
             Type type = entityType(className);
             var e = (Entity)Activator.CreateInstance(type);
@@ -221,11 +220,11 @@ namespace KBEngine
                 setPose(id, name == "position" ? (Vector3)value : e.position, name == "direction" ? (Vector3)value : e.direction, false);
                 return;
             }
-            object old = setMember(e, name, value);
-            MethodInfo m = e.GetType().GetMethod("set_" + name, new[] { typeof(object) });
+            setMember(e, name, value);
+            MethodInfo m = e.GetType().GetMethod("set_" + name, Type.EmptyTypes);
             if (m != null)
             {
-                m.Invoke(e, new[] { old });
+                m.Invoke(e, null);
             }
         }
 
@@ -237,7 +236,7 @@ namespace KBEngine
                 Debug.LogWarning("KBEngine: entity " + id + " unknown, " + name + " dropped");
                 return;
             }
-            MethodInfo m = FindMethod(e.GetType(), name, args.Length);
+            MethodInfo m = e.GetType().GetMethods().FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
             if (m == null)
             {
                 Debug.LogError("KBEngine: " + e.className + " has no method " + name);
@@ -247,11 +246,6 @@ namespace KBEngine
         }
 
         #endregion
-
-        internal static MethodInfo FindMethod(Type type, string name, int argCount)
-        {
-            return type.GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == argCount);
-        }
 
         internal static Type MemberType(Type type, string name)
         {
@@ -264,33 +258,27 @@ namespace KBEngine
             return p != null && p.CanWrite ? p.PropertyType : null;
         }
 
-        private static object setMember(Entity e, string name, object value)
+        private static void setMember(Entity e, string name, object value)
         {
+            Type type = MemberType(e.GetType(), name);
+            if (type == null)
+            {
+                Debug.LogWarning("KBEngine: " + e.className + " has no property " + name);
+                return;
+            }
+            if (value != null && !type.IsInstanceOfType(value))
+            {
+                value = System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
             FieldInfo f = e.GetType().GetField(name);
             if (f != null)
             {
-                object old = f.GetValue(e);
-                f.SetValue(e, Convert(value, f.FieldType));
-                return old;
+                f.SetValue(e, value);
             }
-            PropertyInfo p = e.GetType().GetProperty(name);
-            if (p != null && p.CanWrite)
+            else
             {
-                object old = p.GetValue(e);
-                p.SetValue(e, Convert(value, p.PropertyType));
-                return old;
+                e.GetType().GetProperty(name).SetValue(e, value);
             }
-            Debug.LogWarning("KBEngine: " + e.className + " has no property " + name);
-            return null;
-        }
-
-        internal static object Convert(object value, Type type)
-        {
-            if (value == null || type.IsInstanceOfType(value))
-            {
-                return value;
-            }
-            return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // An entity class is a loaded type named as className deriving Entity (e.g. the game's Avatar).

@@ -25,26 +25,20 @@ namespace PathologicalGames
 
         internal void Add(SpawnPool pool)
         {
-            _pools[pool.poolName] = pool;
+            _pools[pool.gameObject.name] = pool;
         }
     }
 
     public class SpawnPool : MonoBehaviour
     {
-        public string poolName = "";
-
         // Prefab name -> prefab (the pool object's direct children).
-        public Dictionary<string, Transform> prefabs { get; } = new Dictionary<string, Transform>();
+        public readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();
 
         readonly Dictionary<Transform, List<Transform>> _despawned = new Dictionary<Transform, List<Transform>>();
         readonly Dictionary<Transform, Transform> _spawned = new Dictionary<Transform, Transform>();
 
         void Awake()
         {
-            if (string.IsNullOrEmpty(poolName))
-            {
-                poolName = gameObject.name;
-            }
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform child = transform.GetChild(i);

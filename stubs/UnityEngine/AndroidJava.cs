@@ -11,13 +11,6 @@ namespace UnityEngine
 {
     public delegate void AndroidJavaRunnable();
 
-    public sealed class AndroidJavaException : Exception
-    {
-        public AndroidJavaException(string message) : base(message)
-        {
-        }
-    }
-
     public class AndroidJavaProxy
     {
         internal readonly string javaInterfaceName;
@@ -28,7 +21,7 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         static Dictionary<string, Type> _classes;
 
@@ -39,13 +32,7 @@ namespace UnityEngine
         {
             _type = FindClass(className);
             object[] a = Unwrap(args);
-            ConstructorInfo ctor = _type.GetConstructors().FirstOrDefault(c => Fits(c, a));
-            if (ctor == null)
-            {
-                throw new AndroidJavaException("java.lang.NoSuchMethodError: no constructor of " + className + " for "
-                    + a.Length + " argument(s)");
-            }
-            _instance = Invoke(ctor, null, a);
+            _instance = Invoke(_type.GetConstructors().First(c => Fits(c, a)), null, a);
         }
 
         internal AndroidJavaObject(Type type, object instance)
@@ -57,11 +44,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Call(methodName, args, false);
-        }
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            return Convert<T>(Call(methodName, args, false));
         }
 
         public void CallStatic(string methodName, params object[] args)
@@ -76,32 +58,14 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName)
         {
-            const BindingFlags flags = BindingFlags.Public | BindingFlags.Static;
-            FieldInfo f = _type.GetField(fieldName, flags);
-            PropertyInfo p = f == null ? _type.GetProperty(fieldName, flags) : null;
-            if (f == null && p == null)
-            {
-                throw new AndroidJavaException("java.lang.NoSuchFieldError: no static field with name='" + fieldName
-                    + "' in class " + JavaName(_type));
-            }
-            return Convert<T>(f != null ? f.GetValue(null) : p.GetValue(null));
-        }
-
-        public void Dispose()
-        {
+            return Convert<T>(_type.GetField(fieldName).GetValue(null));
         }
 
         object Call(string methodName, object[] args, bool isStatic)
         {
             object[] a = Unwrap(args);
             BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-            MethodInfo m = _type.GetMethods(flags).FirstOrDefault(x => x.Name == methodName && Fits(x, a));
-            if (m == null || (!isStatic && _instance == null))
-            {
-                throw new AndroidJavaException("java.lang.NoSuchMethodError: no " + (isStatic ? "static " : "")
-                    + "method with name='" + methodName + "' for " + a.Length + " argument(s) in class " + JavaName(_type));
-            }
-            return Invoke(m, _instance, a);
+            return Invoke(_type.GetMethods(flags).First(x => x.Name == methodName && Fits(x, a)), _instance, a);
         }
 
         internal static Type FindClass(string className)
@@ -112,23 +76,13 @@ namespace UnityEngine
                     .Where(t => t.GetCustomAttribute<JavaClassAttribute>() != null)
                     .ToDictionary(t => t.GetCustomAttribute<JavaClassAttribute>().Name);
             }
-            Type type;
-            if (className == null || !_classes.TryGetValue(className, out type))
-            {
-                throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
-            }
-            return type;
-        }
-
-        static string JavaName(Type t)
-        {
-            return t.GetCustomAttribute<JavaClassAttribute>()?.Name ?? t.Name;
+            return _classes[className];
         }
 
         // Java objects are passed as what they wrap; proxies, runnables and plain values as they are.
         static object[] Unwrap(object[] args)
         {
-            return (args ?? new object[0]).Select(x => x is AndroidJavaObject o ? o._instance : x).ToArray();
+            return args.Select(x => x is AndroidJavaObject o ? o._instance : x).ToArray();
         }
 
         static bool Fits(MethodBase m, object[] args)
@@ -164,10 +118,6 @@ namespace UnityEngine
 
         static T Convert<T>(object value)
         {
-            if (value == null)
-            {
-                return default(T);
-            }
             if (typeof(T) == typeof(AndroidJavaObject) && !(value is AndroidJavaObject))
             {
                 value = new AndroidJavaObject(value.GetType(), value);

@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             GameObject go = FindActive(name);
             List<IPointerClickHandler> handlers = Handlers<IPointerClickHandler>(go);
-            PointerEventData data = new PointerEventData { position = ScreenCentre, pressPosition = ScreenCentre };
+            PointerEventData data = new PointerEventData { position = ScreenCentre };
             foreach (IPointerClickHandler h in handlers)
                 Try(() => h.OnPointerClick(data));
             return handlers.Count > 0;
@@ -58,17 +58,15 @@ namespace UnityEngine
                 go = go.transform.parent ? go.transform.parent.gameObject : null;
             if (!go)
                 return false;
-            PointerEventData data = new PointerEventData { position = ScreenCentre, pressPosition = ScreenCentre };
+            PointerEventData data = new PointerEventData { position = ScreenCentre };
             foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(go, false))
                 Try(() => h.OnBeginDrag(data));
             for (int i = 1; i <= 5; i++)
             {
-                data.delta = new Vector2(dx / 5, 0);
                 data.position = ScreenCentre + new Vector2(dx * i / 5, 0);
                 foreach (IDragHandler h in Handlers<IDragHandler>(go, false))
                     Try(() => h.OnDrag(data));
             }
-            data.delta = Vector2.zero;
             foreach (IEndDragHandler h in Handlers<IEndDragHandler>(go, false))
                 Try(() => h.OnEndDrag(data));
             return true;
@@ -84,7 +82,7 @@ namespace UnityEngine
             Camera cam = Camera.main;
             if (cam)
             {
-                Vector3 p = cam.transform.position, r = cam.transform.eulerAngles;
+                Vector3 p = cam.transform.position, r = cam.transform.rotation.eulerAngles;
                 sb.Append(string.Format(CultureInfo.InvariantCulture, "  camera ({0:F1}, {1:F1}, {2:F1}) rot ({3:F0}, {4:F0}, {5:F0})\n", p.x, p.y, p.z, r.x, r.y, r.z));
             }
             foreach (GameObject root in Roots())
@@ -125,15 +123,15 @@ namespace UnityEngine
                 Slider slider = t.GetComponent<Slider>();
                 Text text = t.GetComponent<Text>();
                 Image image = t.GetComponent<Image>();
-                if (input && input.enabled)
+                if (input)
                     line = " [input]: " + input.text;
-                else if (button && button.enabled)
+                else if (button)
                     line = " [button]" + (button.interactable ? "" : " (disabled)");
-                else if (slider && slider.enabled)
+                else if (slider)
                     line = " [slider]: " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
-                else if (text && text.enabled && text.text.Length > 0)
+                else if (text && text.text.Length > 0)
                     line = ": " + text.text.Replace("\n", " ");
-                else if (image && image.enabled && image.sprite)
+                else if (image && image.sprite)
                 {
                     // A row of like images (life bars) shows as one line with its count.
                     int n = 1;
@@ -151,7 +149,7 @@ namespace UnityEngine
         {
             Image image = t.GetComponent<Image>();
             return t.gameObject.activeSelf && t.childCount == 0 && !t.GetComponent<Button>() && !t.GetComponent<Text>()
-                && image && image.enabled && image.sprite && image.sprite.name == sprite;
+                && image && image.sprite && image.sprite.name == sprite;
         }
 
         // The topmost active objects that have a collider or a renderer (an entity, not its model parts).

@@ -9,99 +9,46 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        internal GameObject hostObject;
+        public GameObject gameObject { get; internal set; }
 
-        public GameObject gameObject { get { return hostObject; } internal set { hostObject = value; } }
+        public Transform transform { get { return gameObject.transform; } }
 
-        public Transform transform { get { return hostObject.transform; } }
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-        public override string name { get { return hostObject.name; } set { hostObject.name = value; } }
+        public string tag { get { return gameObject.tag; } }
 
-        public string tag { get { return hostObject.tag; } set { hostObject.tag = value; } }
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
-        public bool CompareTag(string tag) { return hostObject.CompareTag(tag); }
-
-        public Component GetComponent(Type type) { return hostObject.GetComponent(type); }
-
-        public T GetComponent<T>() { return hostObject.GetComponent<T>(); }
-
-        public T[] GetComponents<T>() { return hostObject.GetComponents<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return hostObject.GetComponentInChildren<T>(includeInactive); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return hostObject.GetComponentsInChildren<T>(includeInactive); }
-
-        internal override void DestroyNow()
-        {
-            if (destroyed || this is Transform)
-            {
-                return;
-            }
-            var b = this as Behaviour;
-            if (b != null)
-            {
-                b.enabledFlag = false;
-                b.Refresh();
-                if (b.awoken)
-                {
-                    (b as MonoBehaviour)?.Send("OnDestroy", null);
-                }
-            }
-            hostObject.components.Remove(this);
-            destroyed = true;
-        }
+        public T GetComponentInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false).FirstOrDefault(); }
     }
 
     public class Behaviour : Component
     {
-        internal bool enabledFlag = true;
         internal bool awoken;
         // OnEnable was sent and OnDisable not yet.
         internal bool isOn;
         internal bool started;
-
-        public bool enabled
-        {
-            get { return enabledFlag; }
-            set
-            {
-                if (enabledFlag != value)
-                {
-                    enabledFlag = value;
-                    Refresh();
-                }
-            }
-        }
 
         public bool isActiveAndEnabled { get { return isOn; } }
 
         /// <summary>Brings the messages in line with the object's state: Awake once when first active, then OnEnable/OnDisable.</summary>
         internal void Refresh()
         {
-            if (destroyed)
-            {
-                return;
-            }
-            bool live = hostObject.Live;
+            bool live = gameObject.Live;
             if (live && !awoken)
             {
                 awoken = true;
-                Message("Awake");
-                if (destroyed || !hostObject.Live)
+                (this as MonoBehaviour)?.Send("Awake", null);
+                if (!gameObject.Live)
                 {
                     return;
                 }
             }
-            bool on = live && enabledFlag;
-            if (on != isOn)
+            if (live != isOn)
             {
-                isOn = on;
-                Message(on ? "OnEnable" : "OnDisable");
+                isOn = live;
+                (this as MonoBehaviour)?.Send(live ? "OnEnable" : "OnDisable", null);
             }
-        }
-
-        internal virtual void Message(string name)
-        {
         }
     }
 
@@ -139,8 +86,6 @@ namespace UnityEngine
             }
         }
 
-        internal bool Has(string name) { return FindMethod(GetType(), name) != null; }
-
         /// <summary>Calls the method if there is one; an exception is logged, as Unity does.</summary>
         internal void Send(string name, object arg)
         {
@@ -163,21 +108,10 @@ namespace UnityEngine
             }
         }
 
-        internal override void Message(string name) { Send(name, null); }
-
-        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            if (!Has(methodName))
-            {
-                Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
-                return;
-            }
             timers.Add(new Timer { target = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         }
-
-        public void CancelInvoke() { timers.RemoveAll(t => t.target == (object)this); }
 
         public void CancelInvoke(string methodName) { timers.RemoveAll(t => t.target == (object)this && t.method == methodName); }
 
@@ -193,14 +127,7 @@ namespace UnityEngine
                         timers.Remove(t);
                         break;
                     }
-                    if (t.repeat > 0)
-                    {
-                        t.due += t.repeat;
-                    }
-                    else
-                    {
-                        timers.Remove(t);
-                    }
+                    t.due += t.repeat;
                     t.target.Send(t.method, null);
                 }
             }

@@ -8,11 +8,9 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        internal static float unscaledTime;
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get; internal set; }
     }
 
     /// <summary>Writes one line per message to stdout.</summary>
@@ -24,11 +22,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("log", message); }
-        public static void Log(object message, Object context) { Write("log", message); }
         public static void LogWarning(object message) { Write("warn", message); }
-        public static void LogWarning(object message, Object context) { Write("warn", message); }
         public static void LogError(object message) { Write("error", message); }
-        public static void LogError(object message, Object context) { Write("error", message); }
 
         /// <summary>Type, message and the frame it was thrown in, on one line.</summary>
         public static void LogException(Exception exception)
@@ -36,8 +31,6 @@ namespace UnityEngine
             var frame = (exception.StackTrace ?? "").Trim().Split('\n')[0].Trim();
             Write("error", exception.GetType().FullName + ": " + exception.Message + (frame.Length > 0 ? " | " + frame : ""));
         }
-
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 
     public enum RuntimePlatform

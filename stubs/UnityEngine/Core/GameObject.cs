@@ -36,11 +36,7 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public string tag { get; set; } = "Untagged";
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public bool activeSelf { get { return active; } }
 
@@ -50,7 +46,7 @@ namespace UnityEngine
         }
 
         /// <summary>In the scene and active: messages, Find and Update apply.</summary>
-        internal bool Live { get { return !destroyed && !isAsset && activeInHierarchy; } }
+        internal bool Live { get { return !isAsset && activeInHierarchy; } }
 
         public void SetActive(bool value)
         {
@@ -85,65 +81,21 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+        public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
+        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return SelfAndDescendants(this, includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray(); }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return SelfAndDescendants(this, includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-
-        /// <summary>Calls the named method (private too) on every MonoBehaviour of this active object.</summary>
-        public void SendMessage(string methodName, object value)
-        {
-            if (!Live)
-            {
-                return;
-            }
-            foreach (var b in components.OfType<MonoBehaviour>().ToList())
-            {
-                b.Send(methodName, value);
-            }
-        }
-
-        /// <summary>The active scene object with that name, first in hierarchy order; "a/b" paths go down from a root.</summary>
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                var parts = name.TrimStart('/').Split('/');
-                foreach (var r in roots.Where(r => r.Live && r.name == parts[0]))
-                {
-                    var t = r.transform;
-                    for (int i = 1; i < parts.Length && t != null; i++)
-                    {
-                        t = t.Find(parts[i]);
-                    }
-                    if (t != null && t.gameObject.Live)
-                    {
-                        return t.gameObject;
-                    }
-                }
-                return null;
-            }
-            return SceneObjects(false).FirstOrDefault(go => go.name == name);
-        }
+        /// <summary>The active scene object with that name, first in hierarchy order.</summary>
+        public static GameObject Find(string name) { return SceneObjects().FirstOrDefault(go => go.name == name); }
 
         /// <summary>Scene objects in hierarchy order (pre-order from each root).</summary>
-        internal static IEnumerable<GameObject> SceneObjects(bool includeInactive)
+        internal static IEnumerable<GameObject> SceneObjects()
         {
-            return roots.ToList().Where(r => !r.destroyed).SelectMany(r => SelfAndDescendants(r, includeInactive));
+            return roots.ToList().SelectMany(r => SelfAndDescendants(r, false));
         }
 
         internal static IEnumerable<GameObject> SelfAndDescendants(GameObject go, bool includeInactive)
@@ -162,19 +114,11 @@ namespace UnityEngine
             }
         }
 
-        internal override void DestroyNow()
+        internal void DestroyNow()
         {
-            if (destroyed)
-            {
-                return;
-            }
             var all = SelfAndDescendants(this, true).ToList();
-            bool wasActive = active;
-            if (!isAsset)
-            {
-                active = false;
-                RefreshTree();
-            }
+            active = false;
+            RefreshTree();
             foreach (var go in all)
             {
                 foreach (var b in go.components.OfType<MonoBehaviour>().ToList())
@@ -185,9 +129,7 @@ namespace UnityEngine
                     }
                 }
             }
-            active = wasActive;
             transform.DetachFromParent();
-            roots.Remove(this);
             foreach (var go in all)
             {
                 go.destroyed = true;

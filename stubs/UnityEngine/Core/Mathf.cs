@@ -1,38 +1,30 @@
 // Stand-in for Unity's UnityEngine.Mathf, Color and Random (plain, only what the game calls).
 using System;
-using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
+        public const float Deg2Rad = (float)Math.PI / 180f;
 
         public static bool Approximately(float a, float b)
         {
-            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
         }
 
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
-        public static float Max(params float[] values) { return values.Length == 0 ? 0 : values.Max(); }
+        public static float Max(params float[] values) { return values.Max(); }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static int Max(params int[] values) { return values.Length == 0 ? 0 : values.Max(); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int v) { return Math.Abs(v); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Round(float f) { return (float)Math.Round(f); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0f, 1f); }
     }
 
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -44,18 +36,6 @@ namespace UnityEngine
 
         public static Color white { get { return new Color(1, 1, 1); } }
         public static Color red { get { return new Color(1, 0, 0); } }
-
-        public static bool operator ==(Color x, Color y) { return x.Equals(y); }
-        public static bool operator !=(Color x, Color y) { return !x.Equals(y); }
-
-        public bool Equals(Color o) { return r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a); }
-        public override bool Equals(object o) { return o is Color c && Equals(c); }
-        public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     /// <summary>Seeded with a fixed seed, so runs repeat.</summary>
@@ -63,12 +43,10 @@ namespace UnityEngine
     {
         static readonly System.Random rng = new System.Random(12345);
 
-        /// <summary>min..max-1; min when max &lt;= min.</summary>
-        public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+        /// <summary>min..max-1.</summary>
+        public static int Range(int min, int max) { return rng.Next(min, max); }
 
         /// <summary>min..max, both included.</summary>
-        public static float Range(float min, float max) { return min + (max - min) * value; }
-
-        public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
+        public static float Range(float min, float max) { return min + (max - min) * (float)(rng.Next(0, 16777217) / 16777216.0); }
     }
 }

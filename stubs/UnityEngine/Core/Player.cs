@@ -7,20 +7,19 @@ namespace UnityEngine
 {
     public static partial class Player
     {
-        /// <summary>Game seconds per frame (setting).</summary>
-        public static float FrameTime = 1f / 30f;
+        /// <summary>Game seconds per frame.</summary>
+        const float FrameTime = 1f / 30f;
 
         /// <summary>Runs one frame: time, scene load, Start, FixedUpdate, physics, Update, Invoke timers, LateUpdate, destroys.</summary>
         public static void Frame()
         {
-            Time.frameCount++;
             Time.unscaledDeltaTime = FrameTime;
             Time.unscaledTime += FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             SceneManager.RunPendingLoad();
             var list = Behaviours();
-            foreach (var b in list.Where(b => b.isOn && !b.started))
+            foreach (var b in list)
             {
                 if (b.isOn && !b.started)
                 {
@@ -56,26 +55,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationQuit to every active behaviour.</summary>
-        public static void Quit()
-        {
-            foreach (var b in Behaviours())
-            {
-                b.Send("OnApplicationQuit", null);
-            }
-        }
-
         static partial void PhysicsStep();
 
         static partial void AfterFrame();
 
         /// <summary>The scene's root objects (those kept across loads too), in creation order.</summary>
-        static GameObject[] Roots() { return SceneManager.GetActiveScene().GetRootGameObjects(); }
+        static List<GameObject> Roots() { return GameObject.roots.ToList(); }
 
         /// <summary>Enabled behaviours on active scene objects, in hierarchy order.</summary>
         static List<MonoBehaviour> Behaviours()
         {
-            return GameObject.SceneObjects(false).SelectMany(go => go.components.OfType<MonoBehaviour>()).Where(b => b.isOn).ToList();
+            return GameObject.SceneObjects().SelectMany(go => go.components.OfType<MonoBehaviour>()).Where(b => b.isOn).ToList();
         }
 
         static void Send(List<MonoBehaviour> list, string message)

@@ -19,7 +19,7 @@ namespace UnityEngine
         {
             get
             {
-                if (values == null || loadedFrom != FilePath)
+                if (loadedFrom != FilePath)
                 {
                     loadedFrom = FilePath;
                     values = new Dictionary<string, object>();
@@ -31,8 +31,7 @@ namespace UnityEngine
                             if (p.Length == 3)
                             {
                                 string key = Unescape(p[0]), v = Unescape(p[2]);
-                                values[key] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                                    : p[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                                values[key] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                             }
                         }
                     }
@@ -66,33 +65,13 @@ namespace UnityEngine
         static void Set(string key, object value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void Save()
-        {
-            File.WriteAllLines(FilePath, Values.Select(kv => Escape(kv.Key) + "\t" + (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t"
+            File.WriteAllLines(FilePath, Values.Select(kv => Escape(kv.Key) + "\t" + (kv.Value is int ? "i" : "s") + "\t"
                 + Escape(string.Format(CultureInfo.InvariantCulture, "{0}", kv.Value))));
         }
+
+        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
     }
 }

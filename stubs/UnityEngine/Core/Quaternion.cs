@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -15,7 +15,7 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             axis = axis.normalized;
             double h = angle * Mathf.Deg2Rad / 2;
@@ -51,7 +51,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set { this = Euler(value); }
         }
 
         /// <summary>Radians to 0..360 degrees; float noise within 0.001 of a whole degree is dropped.</summary>
@@ -70,10 +69,10 @@ namespace UnityEngine
             return a >= 360 || a == 0 ? 0f : (float)a;
         }
 
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
-            from = from.normalized;
-            to = to.normalized;
+            var from = fromDirection.normalized;
+            var to = toDirection.normalized;
             float d = Vector3.Dot(from, to);
             if (d < -0.999999f)
             {
@@ -82,27 +81,19 @@ namespace UnityEngine
                 {
                     axis = Vector3.Cross(Vector3.up, from);
                 }
-                return AngleAxis(180, axis);
+                this = AngleAxis(180, axis);
+                return;
             }
             var c = Vector3.Cross(from, to);
-            return Normalize(new Quaternion(c.x, c.y, c.z, 1 + d));
+            float n = (float)Math.Sqrt(c.sqrMagnitude + (1 + d) * (1 + d));
+            this = new Quaternion(c.x / n, c.y / n, c.z / n, (1 + d) / n);
         }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
         public static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
-
-        static Quaternion Normalize(Quaternion q)
-        {
-            float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-            return n < 1e-10f ? identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
-        }
-
-        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
@@ -119,13 +110,5 @@ namespace UnityEngine
             var t = 2 * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-        public bool Equals(Quaternion o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w); }
-        public override bool Equals(object o) { return o is Quaternion q && Equals(q); }
-        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-        public override string ToString() { return "(" + Vector2.F(x, "F1") + ", " + Vector2.F(y, "F1") + ", " + Vector2.F(z, "F1") + ", " + Vector2.F(w, "F1") + ")"; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Resources and TextAsset (plain, only what the game calls): prefabs from the
-// plain .prefab text files, text assets from files, art as blank placeholders.
+// plain .prefab text files, text assets from .csv files, art as blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,71 +9,39 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] data;
-
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
-
-        internal TextAsset(byte[] bytes) { data = bytes; }
-
-        public string text { get { return System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
+        public string text { get; internal set; }
     }
 
     public static class Resources
     {
-        /// <summary>The folder Resources.Load reads (setting).</summary>
-        public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        // Loaded assets by path and kind, so each path gives the same asset, as in Unity.
+        // Loaded assets by kind and path, so each path gives the same asset, as in Unity.
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-        public static Object Load(string path, Type systemTypeInstance)
+        public static T Load<T>(string path) where T : Object
         {
-            var type = systemTypeInstance;
+            var type = typeof(T);
             string file = Path.Combine(Root, path);
-            if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
+            if (!cache.TryGetValue(type.Name + ":" + path, out var o))
             {
-                var go = (GameObject)Cached(path + "|prefab", () => File.Exists(file + ".prefab") ? PrefabLoader.Load(file + ".prefab").FirstOrDefault() : null);
-                if (go != null)
+                if (type == typeof(GameObject))
                 {
-                    return type.IsInstanceOfType(go) ? go : go.GetComponent(type);
+                    o = File.Exists(file + ".prefab") ? PrefabLoader.Load(file + ".prefab").FirstOrDefault() : null;
                 }
-            }
-            if (type.IsAssignableFrom(typeof(TextAsset)))
-            {
-                var text = Cached(path + "|text", () =>
+                else if (type == typeof(TextAsset))
                 {
-                    var f = new[] { ".csv", ".txt", ".json", ".bytes" }.Select(e => file + e).FirstOrDefault(File.Exists);
-                    return f == null ? null : new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileName(path) };
-                });
-                if (text != null)
-                {
-                    return text;
+                    o = File.Exists(file + ".csv") ? new TextAsset { text = File.ReadAllText(file + ".csv") } : null;
                 }
+                else
+                {
+                    // Art (Sprite, AudioClip): a blank placeholder named after the path.
+                    o = (Object)Activator.CreateInstance(type);
+                    o.name = Path.GetFileName(path);
+                }
+                cache[type.Name + ":" + path] = o;
             }
-            if (type == typeof(Object) || type.IsAbstract || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(TextAsset))
-            {
-                return null;
-            }
-            // Art (Sprite, AudioClip, Material ...): a blank placeholder named after the path.
-            return Cached(path + "|" + type.FullName, () =>
-            {
-                var o = (Object)Activator.CreateInstance(type, true);
-                o.name = Path.GetFileName(path);
-                return o;
-            });
-        }
-
-        static Object Cached(string key, Func<Object> load)
-        {
-            if (!cache.TryGetValue(key, out var o) || o == null)
-            {
-                cache[key] = o = load();
-            }
-            return o;
+            return (T)o;
         }
     }
 }

@@ -8,38 +8,22 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
     {
-        readonly string sceneName;
-
-        internal Scene(string name) { sceneName = name; }
-
-        public string name { get { return sceneName; } }
-
-        /// <summary>The scene's root objects, those kept across loads too, in creation order.</summary>
-        public GameObject[] GetRootGameObjects() { return GameObject.roots.Where(r => !r.destroyed).ToArray(); }
     }
 
     public static class SceneManager
     {
-        static string activeName = "";
         static string pending;
-        static LoadSceneMode pendingMode;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        public static Scene GetActiveScene() { return new Scene(activeName); }
-
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
             pending = sceneName;
-            pendingMode = mode;
         }
 
         /// <summary>Called at the start of a frame: unloads the old scene, builds the new one, tells sceneLoaded.</summary>
@@ -49,17 +33,12 @@ namespace UnityEngine.SceneManagement
             {
                 return;
             }
-            string name = pending;
+            var file = Path.Combine(Resources.Root, "Scenes", pending + ".prefab");
             pending = null;
-            if (pendingMode == LoadSceneMode.Single)
+            foreach (var r in GameObject.roots.Where(r => !r.keepOnLoad).ToList())
             {
-                foreach (var r in GameObject.roots.Where(r => !r.keepOnLoad).ToList())
-                {
-                    r.DestroyNow();
-                }
-                activeName = name;
+                r.DestroyNow();
             }
-            var file = Path.Combine(Resources.Root, "Scenes", name + ".prefab");
             if (File.Exists(file))
             {
                 var roots = PrefabLoader.Load(file);
@@ -68,7 +47,7 @@ namespace UnityEngine.SceneManagement
             }
             try
             {
-                sceneLoaded?.Invoke(new Scene(name), pendingMode);
+                sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
             }
             catch (Exception e)
             {

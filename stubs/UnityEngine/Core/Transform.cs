@@ -1,14 +1,12 @@
 // Stand-in for Unity's UnityEngine.Transform and RectTransform (plain, only what the game calls):
 // hierarchy and local/world position, rotation, scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
-        Transform parentT;
 
         public Vector3 localPosition { get; set; }
 
@@ -18,48 +16,37 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return localRotation.eulerAngles; }
             set { localRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 position
         {
-            get { return parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
-            set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
+            get { return parent == null ? localPosition : parent.TransformPoint(localPosition); }
+            set { localPosition = parent == null ? value : parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parentT == null ? localRotation : parentT.rotation * localRotation; }
-            set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
+            get { return parent == null ? localRotation : parent.rotation * localRotation; }
+            set { localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value; }
         }
 
         public Vector3 lossyScale
         {
-            get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
+            get { return parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale); }
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             var local = localPosition + localRotation * Vector3.Scale(localScale, p);
-            return parentT == null ? local : parentT.TransformPoint(local);
+            return parent == null ? local : parent.TransformPoint(local);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            var inParent = parentT == null ? p : parentT.InverseTransformPoint(p);
+            var inParent = parent == null ? p : parent.InverseTransformPoint(p);
             var v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
@@ -68,17 +55,11 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) { position += rotation * translation; }
 
-        public Transform parent
-        {
-            get { return parentT; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent { get; private set; }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays = true)
         {
-            if (p == (object)parentT)
+            if (p == (object)parent)
             {
                 return;
             }
@@ -100,7 +81,7 @@ namespace UnityEngine
         internal void Attach(Transform p)
         {
             DetachFromParent();
-            parentT = p;
+            parent = p;
             if (p != null)
             {
                 p.children.Add(this);
@@ -113,10 +94,10 @@ namespace UnityEngine
 
         internal void DetachFromParent()
         {
-            if (parentT != null)
+            if (parent != null)
             {
-                parentT.children.Remove(this);
-                parentT = null;
+                parent.children.Remove(this);
+                parent = null;
             }
             else
             {
@@ -124,35 +105,23 @@ namespace UnityEngine
             }
         }
 
-        public Transform root { get { return parentT == null ? this : parentT.root; } }
+        public Transform root { get { return parent == null ? this : parent.root; } }
 
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
 
-        /// <summary>Direct child by name (inactive too); "a/b" goes down.</summary>
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t?.children.Find(c => c.gameObject.name == part);
-            }
-            return t;
-        }
+        /// <summary>Direct child by name (inactive too).</summary>
+        public Transform Find(string n) { return children.Find(c => c.gameObject.name == n); }
 
-        public void SetSiblingIndex(int index)
+        public void SetAsLastSibling()
         {
-            if (parentT != null)
+            if (parent != null)
             {
-                parentT.children.Remove(this);
-                parentT.children.Insert(System.Math.Min(System.Math.Max(index, 0), parentT.children.Count), this);
+                parent.children.Remove(this);
+                parent.children.Add(this);
             }
         }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
     public class RectTransform : Transform
@@ -161,13 +130,11 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
         public Vector3 anchoredPosition3D
         {
-            get { return localPosition; }
             set { localPosition = value; }
         }
     }

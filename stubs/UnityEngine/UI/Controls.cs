@@ -17,7 +17,7 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        [SerializeField] string m_Text = "";
+        string m_Text = "";
         public int fontSize = 14;
 
         public string text
@@ -41,34 +41,23 @@ namespace UnityEngine.UI
         public Image image
         {
             get { return _image ? _image : (_image = GetComponent<Image>() ?? gameObject.AddComponent<Image>()); }
-            set { _image = value; }
         }
-
-        public bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable, IPointerClickHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        ButtonClickedEvent _onClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return _onClick; }
-            set { _onClick = value; }
-        }
+        public UnityEvent onClick { get; } = new UnityEvent();
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && IsInteractable())
-                _onClick.Invoke();
+            if (isActiveAndEnabled && interactable)
+                onClick.Invoke();
         }
     }
 
     public class InputField : Selectable
     {
-        [SerializeField] string m_Text = "";
+        string m_Text = "";
 
         public string text
         {
@@ -79,14 +68,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue = 0f;
-        public float maxValue = 1f;
-        [SerializeField] float m_Value;
+        float m_Value;
 
-        // Kept within [minValue, maxValue] whatever order the limits were set in.
+        // Kept within the default limits 0..1.
         public float value
         {
-            get { return System.Math.Max(minValue, System.Math.Min(maxValue, m_Value)); }
+            get { return System.Math.Max(0f, System.Math.Min(1f, m_Value)); }
             set { m_Value = value; }
         }
     }

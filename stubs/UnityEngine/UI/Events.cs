@@ -10,10 +10,8 @@ namespace UnityEngine.Events
         readonly List<UnityAction> _calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { _calls.Add(call); }
-        public void RemoveListener(UnityAction call) { _calls.RemoveAll(c => c == call); }
-        public void RemoveAllListeners() { _calls.Clear(); }
 
-        // Listeners added or removed during Invoke take effect from the next Invoke.
+        // Listeners added during Invoke take effect from the next Invoke.
         public void Invoke()
         {
             foreach (UnityAction call in _calls.ToArray())

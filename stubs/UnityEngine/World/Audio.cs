@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         public void PlayOneShot(AudioClip clip)
         {
-            if (clip)
-                System.Console.WriteLine("[audio] " + clip.name);
-            else
-                Debug.LogError("PlayOneShot was called with a null AudioClip.");
+            System.Console.WriteLine("[audio] " + clip.name);
         }
     }
 }

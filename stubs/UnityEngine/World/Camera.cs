@@ -1,17 +1,13 @@
-// Stand-in for Unity's UnityEngine.Camera and Screen (plain perspective / orthographic projection from the
-// camera transform onto a 1334x750 screen; nothing is rendered).
+// Stand-in for Unity's UnityEngine.Camera (plain perspective / orthographic projection from the camera
+// transform onto a 1334x750 screen; nothing is rendered).
 using System;
 
 namespace UnityEngine
 {
-    public static class Screen
-    {
-        public static int width { get { return 1334; } }
-        public static int height { get { return 750; } }
-    }
-
     public class Camera : Behaviour
     {
+        const float Width = 1334, Height = 750;
+
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
@@ -32,7 +28,7 @@ namespace UnityEngine
         void HalfSize(float z, out float halfW, out float halfH)
         {
             halfH = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Math.PI / 360.0) * z;
-            halfW = halfH * Screen.width / Screen.height;
+            halfW = halfH * Width / Height;
         }
 
         // Screen pixels (origin bottom left) and z = distance in front of the camera.
@@ -41,14 +37,14 @@ namespace UnityEngine
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float halfW, halfH;
             HalfSize(p.z, out halfW, out halfH);
-            return new Vector3(Screen.width * 0.5f * (1f + p.x / halfW), Screen.height * 0.5f * (1f + p.y / halfH), p.z);
+            return new Vector3(Width * 0.5f * (1f + p.x / halfW), Height * 0.5f * (1f + p.y / halfH), p.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float halfW, halfH;
             HalfSize(position.z, out halfW, out halfH);
-            Vector3 p = new Vector3((position.x / (Screen.width * 0.5f) - 1f) * halfW, (position.y / (Screen.height * 0.5f) - 1f) * halfH, position.z);
+            Vector3 p = new Vector3((position.x / (Width * 0.5f) - 1f) * halfW, (position.y / (Height * 0.5f) - 1f) * halfH, position.z);
             return transform.rotation * p + transform.position;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Collider / BoxCollider and trigger messages (plain box overlap each physics step).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -15,7 +16,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
         // World axis-aligned box around the rotated, scaled box.
@@ -24,7 +24,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 s = t.lossyScale;
             Quaternion r = t.rotation;
-            Vector3 c = t.position + r * new Vector3(center.x * s.x, center.y * s.y, center.z * s.z);
+            Vector3 c = t.position;
             Vector3 ax = r * new Vector3(size.x * s.x * 0.5f, 0, 0);
             Vector3 ay = r * new Vector3(0, size.y * s.y * 0.5f, 0);
             Vector3 az = r * new Vector3(0, 0, size.z * s.z * 0.5f);
@@ -68,9 +68,6 @@ namespace UnityEngine
                         calls.Add((pair.Item1, pair.Item2, _touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter"));
                     }
                 }
-            foreach (var pair in _touching)
-                if (!now.Contains(pair))
-                    calls.Add((pair.Item1, pair.Item2, "OnTriggerExit"));
             _touching = now;
 
             // Messages go out after all overlaps are known; one that deactivates an object stops later ones to it.
@@ -84,7 +81,8 @@ namespace UnityEngine
         static void Send(Collider to, Collider other, string message)
         {
             if (to && to.gameObject.activeInHierarchy)
-                to.gameObject.SendMessage(message, other);
+                foreach (MonoBehaviour b in to.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    b.Send(message, other);
         }
     }
 }
