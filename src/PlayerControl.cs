@@ -326,10 +326,6 @@ public class PlayerControl : EntityBase {
     /// <param name="bIsShow"></param>
     public void ShowTransParentState(bool bIsShow)
     {
-        if (SelfModel == null || SelfModel.Material == null)
-        {
-            return;
-        }
         SelfModel.Material.shader = MBSingleton<ShaderManager>.Instance.ChangeShader(
             bIsShow ? ShaderManager.ShaderType.PlayerTransparent : ShaderManager.ShaderType.Standard);
     }

@@ -26,6 +26,8 @@ public static class GameRun
             host.StandardInput.Close();
             string output = host.StandardOutput.ReadToEnd();
             host.WaitForExit();
+            // Unity logs an exception and goes on; a job that throws on the way is broken all the same.
+            Xunit.Assert.DoesNotContain("Exception", output);
             return output;
         }
     }
