@@ -51,7 +51,7 @@ public static class Program
                 case "wait": Player.Step(float.Parse(words[1])); continue;
                 case "screen": Console.Write(Player.Screen()); continue;
                 case "server": Console.WriteLine(server.Command(line.Substring(6).Trim())); continue;
-                case "quit": return;
+                case "quit": Player.Quit(); return;
                 default: Console.WriteLine("unknown command: " + words[0]); continue;
             }
             if (!done)
@@ -60,5 +60,6 @@ public static class Program
             }
             Player.Frame();
         }
+        Player.Quit();
     }
 }

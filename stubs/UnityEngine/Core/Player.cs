@@ -55,6 +55,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends OnApplicationQuit to every active behaviour, as the player does when the app ends.</summary>
+        public static void Quit()
+        {
+            foreach (var b in Behaviours())
+            {
+                b.Send("OnApplicationQuit", null);
+            }
+        }
+
         static partial void PhysicsStep();
 
         static partial void AfterFrame();
