@@ -30,13 +30,6 @@ public class BattleTests
         return output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToList();
     }
 
-    static float[] Pos(string screen, string name)
-    {
-        Match m = Regex.Match(screen, "  " + name + @"\S* \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
-        Assert.True(m.Success, name + " not on screen");
-        return Enumerable.Range(1, 3).Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
-    }
-
     [Fact]
     public void J8_EnteringShowsMapTeamTipCountdownThenThePlayerMovesFollowed()
     {
@@ -52,12 +45,12 @@ public class BattleTests
         // Every map building is there, each with its own id.
         List<string> buildings = Regex.Matches(entered, @"  (building_\d+_\d+) ").Select(m => m.Groups[1].Value).ToList();
         Assert.Equal(20, buildings.Distinct().Count());
-        Assert.Equal(new float[] { -20, 0, -18 }, Pos(entered, "monster_1_"));
+        Assert.Equal(new UnityEngine.Vector3(-20, 0, -18), GameRun.Pos(entered, "monster_1_"));
         string later = s.Last();
         Assert.Contains("GamingRankName: Bob", later);
-        float[] player = Pos(later, "monster_1_"), cam = Pos(later, "camera");
-        Assert.True(player[2] > -14, "the player did not move");
-        Assert.True(System.Math.Abs(cam[0] - player[0]) + System.Math.Abs(cam[2] + 10 - player[2]) < 0.2f, "the camera does not follow");
+        UnityEngine.Vector3 player = GameRun.Pos(later, "monster_1_"), cam = GameRun.Pos(later, "camera");
+        Assert.True(player.z > -14, "the player did not move");
+        Assert.True(System.Math.Abs(cam.x - player.x) + System.Math.Abs(cam.z + 10 - player.z) < 0.2f, "the camera does not follow");
     }
 
     [Fact]
@@ -65,10 +58,10 @@ public class BattleTests
     {
         string output = Run(Join + "; wait 9; click ButtonLeft; wait 1; screen; wait 4; screen; click ButtonAccelerate; wait 0.2; screen; wait 3; screen; wait 10.5; screen", 40);
         List<string> s = ScreensOf(output);
-        float[] turned = Pos(s[0], "monster_1_"), bound = Pos(s[1], "monster_1_");
-        Assert.True(turned[0] < -20.5f && turned[2] > -14, "did not turn to -x");
-        Assert.Equal(turned[2], bound[2]);
-        Assert.InRange(bound[0], -29f, -28f);
+        UnityEngine.Vector3 turned = GameRun.Pos(s[0], "monster_1_"), bound = GameRun.Pos(s[1], "monster_1_");
+        Assert.True(turned.x < -20.5f && turned.z > -14, "did not turn to -x");
+        Assert.Equal(turned.z, bound.z);
+        Assert.InRange(bound.x, -29f, -28f);
         Assert.Contains("[audio] monster_accelerate", output);
         Assert.Contains("chixu [image]: chixu", s[2]);
         Assert.Contains("ButtonAccelerate [button] (disabled)", s[3]);

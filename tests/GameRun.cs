@@ -1,4 +1,7 @@
 using System.Diagnostics;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using UnityEngine;
 using System.IO;
 using System;
 
@@ -30,6 +33,19 @@ public static class GameRun
             Xunit.Assert.DoesNotContain("Exception", output);
             return output;
         }
+    }
+
+    // The position a `screen` shows for the first object whose name starts with name.
+    public static Vector3 Pos(string screen, string name)
+    {
+        Match m = Regex.Match(screen, "  " + name + @"\S* \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+        Xunit.Assert.True(m.Success, name + " not on screen");
+        float[] v = new float[3];
+        for (int i = 0; i < 3; i++)
+        {
+            v[i] = float.Parse(m.Groups[i + 1].Value, CultureInfo.InvariantCulture);
+        }
+        return new Vector3(v[0], v[1], v[2]);
     }
 
     public static string NewPrefs(string content = "")

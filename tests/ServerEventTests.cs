@@ -14,14 +14,6 @@ public class ServerEventTests
 {
     const string Prefs = "NeedTutorise\ti\t0\n";
 
-    static Vector3 Pos(string screen, string name)
-    {
-        Match m = Regex.Match(screen, "  " + name + @" \((\S+), (\S+), (\S+)\)");
-        Assert.True(m.Success, name + " not on screen");
-        Func<int, float> f = i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
-        return new Vector3(f(1), f(2), f(3));
-    }
-
     static int Buildings(string screen)
     {
         return Regex.Matches(screen, @"^  building_\d+_\d+ ", RegexOptions.Multiline).Count;
@@ -44,21 +36,21 @@ public class ServerEventTests
         Assert.Contains("GamingRankName: Player\n  GamingRankScore: 77\n  GamingRankName: Robot 2\n", s[1]);
         Assert.Contains("TextWarningTip: Core Building In Danger", s[1]);
         Assert.Contains("loubaoza(Clone) (0.0, 0.0, 0.0)", s[1]);
-        Assert.True(Pos(s[1], "monster_2_2").x > 4);
+        Assert.True(GameRun.Pos(s[1], "monster_2_2").x > 4);
         Assert.Contains("IconImg [image]: cylinder_empire_Icon", s[2]);
-        Vector3 turned = Pos(s[3], "monster_1_1") - Pos(s[2], "monster_1_1");
+        Vector3 turned = GameRun.Pos(s[3], "monster_1_1") - GameRun.Pos(s[2], "monster_1_1");
         Assert.True(turned.x > 2 && Mathf.Abs(turned.z) < 0.1f);
-        Vector3 random = Pos(s[4], "monster_1_1") - Pos(s[3], "monster_1_1");
+        Vector3 random = GameRun.Pos(s[4], "monster_1_1") - GameRun.Pos(s[3], "monster_1_1");
         Assert.True(Mathf.Abs(random.x) < 1 && Mathf.Abs(random.z) > 0.5f);
-        Assert.True(Pos(s[5], "monster_1_1").y > 0);
-        Assert.Equal(0, Pos(s[6], "monster_1_1").y);
+        Assert.True(GameRun.Pos(s[5], "monster_1_1").y > 0);
+        Assert.Equal(0, GameRun.Pos(s[6], "monster_1_1").y);
         Assert.Contains("effect_chengtu(Clone)", s[6]);
         Assert.Contains("guaishoubaoza(Clone)", s[7]);
         Assert.Contains("TextCountDown: 10", s[7]);
         Assert.DoesNotContain("monster_1_1", s[7]);
         Assert.Contains("PlayerNameText: Player", s[8]);
-        Vector3 reborn = Pos(s[9], "monster_1_1"), camera = Pos(s[9], "camera");
-        Assert.True((reborn - Pos(s[8], "monster_1_1")).magnitude > 1);
+        Vector3 reborn = GameRun.Pos(s[9], "monster_1_1"), camera = GameRun.Pos(s[9], "camera");
+        Assert.True((reborn - GameRun.Pos(s[8], "monster_1_1")).magnitude > 1);
         Assert.Equal(reborn.x, camera.x, 1);
         Assert.Contains("TextCountDown: 5", s[10]);
         Assert.Contains("IconImg [image]: monster_1", s[10]);
