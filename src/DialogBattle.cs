@@ -1036,6 +1036,8 @@ public class DialogBattle : UGUIDialogBase
     public override void OnChangeScene()
     {
         base.OnChangeScene();
+        _connectDetectTween.Kill();
+        _connectDetectTween = null;
         NormalSingleton<Messenger>.Instance.RemoveEventListener("BATTLE_SCENE_INIT_OK", OnBattleSceneInitOk());
         NormalSingleton<Messenger>.Instance.RemoveEventListener<GameResult>("onGameOver", OnGameOver);
 

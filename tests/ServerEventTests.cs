@@ -64,7 +64,7 @@ public class ServerEventTests
     public void ReconnectGoesStraightBackIntoTheMatchWithItsMap()
     {
         string[] s = GameRun.Play(GameRun.NewPrefs(Prefs),
-            "wait 3; click ButtonJoin; wait 12; screen; server drop; wait 1; screen; wait 3; screen", "--match", "60").Split("> screen");
+            "wait 3; click ButtonJoin; wait 12; screen; server drop; wait 1; screen; wait 3; screen; wait 14; screen", "--match", "20").Split("> screen");
 
         Assert.Contains("reconnect_success", s[1]);
         Assert.Contains("PlayerNameText: Player", s[2]);
@@ -73,6 +73,9 @@ public class ServerEventTests
         Assert.Equal(Buildings(s[1]), Buildings(s[2]));
         Assert.Contains("center_building_7", s[3]);
         Assert.Contains("car_1_6", s[3]);
+        // The left dialog's watchdog does not throw the client out again: the match ends with its result.
+        Assert.Contains("TextGameOver: CAR TEAM WIN", s[4]);
+        Assert.DoesNotContain("disconnect from battle scene", string.Join("", s));
     }
 
     [Fact]
