@@ -126,9 +126,12 @@ public class BattleTests
     [Fact]
     public void J20_TheCenterBuildingsHudShowsItsHpBars()
     {
-        string output = Run(Join + "; wait 10; screen", 30);
+        List<string> s = ScreensOf(Run(Join + "; wait 10; screen; server set 7 Hp 1; wait 0.2; screen; server set 7 Hp 2; wait 0.2; screen", 30));
         // Only the center building has HP in the table (3); the map buildings' HUDs show none.
-        Assert.Matches(@"Hud\n(  [^\n]*\n)*  ImgLife0 \[image x3\]: life\n", output);
-        Assert.DoesNotContain("[image x10]", output);
+        Assert.Matches(@"Hud\n(  [^\n]*\n)*  ImgLife0 \[image x3\]: life\n", s[0]);
+        Assert.DoesNotContain("[image x10]", s[0]);
+        // The server's HP changes reach the bars.
+        Assert.Contains("  ImgLife0 [image]: life\n", s[1]);
+        Assert.Contains("  ImgLife0 [image x2]: life\n", s[2]);
     }
 }
