@@ -436,7 +436,7 @@ public class BattleScene : BaseScene
         PlayerControl rebornEntity = entityMgr.AddEntityByType(newComePlayerInfo.ModelId,
                                                                 newComePlayerInfo.transform.position,
                                                                 toRebornEntityId,
-                                                                newComePlayerInfo.transform.rotation.y
+                                                                newComePlayerInfo.transform.rotation.eulerAngles.y
                                                                 , newComePlayerInfo.SelfAvatar) as PlayerControl;
         if(null==rebornEntity)
         {
