@@ -56,18 +56,22 @@ public class BattleTests
     [Fact]
     public void J9_TurnStaysInBoundsAndBoostCoolsDown()
     {
-        string output = Run(Join + "; wait 9; click ButtonLeft; wait 1; screen; wait 4; screen; click ButtonAccelerate; wait 0.2; screen; wait 3; screen; wait 10.5; screen", 40);
+        string output = Run(Join + "; wait 9; click ButtonAccelerate; wait 0.2; screen; wait 1; screen; wait 2; screen; wait 1; screen; "
+                            + "click ButtonLeft; wait 1; screen; wait 4; screen; wait 5.5; screen", 40);
         List<string> s = ScreensOf(output);
-        UnityEngine.Vector3 turned = GameRun.Pos(s[0], "monster_1_"), bound = GameRun.Pos(s[1], "monster_1_");
+        Assert.Contains("[audio] monster_accelerate", output);
+        Assert.Contains("chixu [image]: chixu", s[0]);
+        // Boosted for the model's 3 s (2.5 + 1.5 units/s), then the old speed.
+        Assert.InRange(GameRun.Pos(s[1], "monster_1_").z - GameRun.Pos(s[0], "monster_1_").z, 3.8f, 4.2f);
+        Assert.InRange(GameRun.Pos(s[3], "monster_1_").z - GameRun.Pos(s[2], "monster_1_").z, 2.3f, 2.7f);
+        Assert.Contains("ButtonAccelerate [button] (disabled)", s[2]);
+        Assert.Contains("TextCool: 10", s[2]);
+        UnityEngine.Vector3 turned = GameRun.Pos(s[4], "monster_1_"), bound = GameRun.Pos(s[5], "monster_1_");
         Assert.True(turned.x < -20.5f && turned.z > -14, "did not turn to -x");
         Assert.Equal(turned.z, bound.z);
         Assert.InRange(bound.x, -29f, -28f);
-        Assert.Contains("[audio] monster_accelerate", output);
-        Assert.Contains("chixu [image]: chixu", s[2]);
-        Assert.Contains("ButtonAccelerate [button] (disabled)", s[3]);
-        Assert.Contains("TextCool: 10", s[3]);
-        Assert.Contains("ButtonAccelerate [button]\n", s[4]);
-        Assert.DoesNotContain("TextCool", s[4]);
+        Assert.Contains("ButtonAccelerate [button]\n", s[6]);
+        Assert.DoesNotContain("TextCool", s[6]);
     }
 
     [Fact]

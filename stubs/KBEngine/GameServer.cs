@@ -192,6 +192,7 @@ namespace KBEngine
                     if (av.Match != null && !av.Match.Over)
                     {
                         Call(s, entityId, "OnAccelerate");
+                        Accelerate(av);
                     }
                     break;
                 case "onBackToMain":
@@ -205,6 +206,15 @@ namespace KBEngine
                     Debug.LogWarning("GameServer: unknown request " + method);
                     break;
             }
+        }
+
+        // The boost: the model's acceleration is added to the speed for its accelerateContinueTime seconds.
+        private void Accelerate(SEntity av)
+        {
+            var row = _players[av.Get("modelId")];
+            int speed = av.Get("Speed");
+            SetProp(av, "Speed", speed + I(row, "acceleration"));
+            After(I(row, "accelerateContinueTime"), () => SetProp(av, "Speed", speed));
         }
 
         private void Buy(Session s, int modelId)
