@@ -130,6 +130,11 @@ public class Avatar : Entity
         KBEngine.Event.fireOut("showKillerMsg", killerName, killerTeamType, victimName, victimTeamType);
     }
 
+    public void showDestroyMsg(string msg)
+    {
+        NormalSingleton<Messenger>.Instance.BroadCastEventMsg("showDestroyMsg", msg);
+    }
+
     public void forceMov(Vector3 destPos)
     {
         KBEngine.Event.fireOut("forceMov", this, destPos);

@@ -25,10 +25,10 @@ public class ServerEventTests
         string[] s = GameRun.Play(GameRun.NewPrefs(Prefs),
             "wait 3; click ButtonJoin; wait 12; server call player showKillerMsg \"Robot 2\" 0 Player 1; server set player Score 77; "
             + "server call player refreshRankInfo 1,3,2,4,5,6; server call player BroadCastProtectWallDestroyMsg; server call player onDisable 7; "
-            + "server call player SyncRobotData 2 500 -300 90; wait 0.2; screen; server call player forceRotate 0 90 0; wait 1; screen; wait 1; screen; "
+            + "server call player SyncRobotData 2 500 -300 90; wait 0.2; screen; server call player forceRotate 0 90 0; server call player showDestroyMsg Rex; wait 1; screen; wait 1; screen; "
             + "server call player onDirection; wait 1; screen; server call player forceMov -25 0 -16; wait 0.12; screen; wait 2; screen; "
             + "server call player onDisable 1; wait 0.2; screen; server call player onReborn 1; wait 0.3; screen; wait 1; screen; "
-            + "wait 10; click PanelResult; click ButtonBack; wait 3; click ButtonJoin; wait 12; server call player onDisable 1; wait 0.2; screen; "
+            + "wait 10; click PanelResult; click ButtonBack; wait 3; click ButtonJoin; wait 12; server call player onDisable 1; server leave 13; wait 0.2; screen; "
             + "server stopclock; wait 8", "--match", "20").Split("> screen");
 
         Assert.Contains("TextKiller: Robot 2\n  TextKillVerb: killed\n  TextVictim: Player", s[1]);
@@ -38,6 +38,8 @@ public class ServerEventTests
         Assert.Contains("loubaoza(Clone) (0.0, 0.0, 0.0)", s[1]);
         Assert.True(GameRun.Pos(s[1], "monster_2_2").x > 4);
         Assert.Contains("IconImg [image]: cylinder_empire_Icon", s[2]);
+        Assert.Contains("TextDestroy: Rex", s[2]);
+        Assert.Contains("[audio] building_destroyed", s[1]);
         Vector3 turned = GameRun.Pos(s[3], "monster_1_1") - GameRun.Pos(s[2], "monster_1_1");
         Assert.True(turned.x > 2 && Mathf.Abs(turned.z) < 0.1f);
         Vector3 random = GameRun.Pos(s[4], "monster_1_1") - GameRun.Pos(s[3], "monster_1_1");
@@ -50,11 +52,17 @@ public class ServerEventTests
         Assert.DoesNotContain("monster_1_1", s[7]);
         Assert.Contains("PlayerNameText: Player", s[8]);
         Vector3 reborn = GameRun.Pos(s[9], "monster_1_1"), camera = GameRun.Pos(s[9], "camera");
-        Assert.True((reborn - GameRun.Pos(s[8], "monster_1_1")).magnitude > 1);
+        // The reborn player drives on the way it faced before it died.
+        Vector3 before = GameRun.Pos(s[4], "monster_1_1") - GameRun.Pos(s[3], "monster_1_1");
+        Vector3 after = reborn - GameRun.Pos(s[8], "monster_1_1");
+        Assert.True(after.magnitude > 1 && Vector3.Dot(before.normalized, after.normalized) > 0.9f);
         Assert.Equal(reborn.x, camera.x, 1);
         Assert.Contains("TextCountDown: 5", s[10]);
         Assert.Contains("IconImg [image]: monster_1", s[10]);
         Assert.Contains("IconImg [image]: monster_2", s[10]);
+        // The second match's center building leaves the space.
+        Assert.Contains("> server leave 13\nleft", s[9]);
+        Assert.DoesNotContain("center_building", s[10]);
         string end = s[10].Substring(s[10].IndexOf("> server stopclock"));
         Assert.Contains("[error] disconnect from battle scene", end);
         Assert.Contains("hq=======connect success now", end);

@@ -582,13 +582,29 @@ namespace KBEngine
             switch (t[0])
             {
                 case "help":
-                    return "call <entityId|player> <method> <args...> | set <entityId|player> <prop> <value> | kick | drop | stopclock | list | help\n"
+                    return "call <entityId|player> <method> <args...> | set <entityId|player> <prop> <value> | leave <entityId> | kick | drop | stopclock | list | help\n"
                          + "args: numbers, \"strings\", a Vector3 as three numbers, lists as 1,2,3 ([] empty), maps as 1:1,2;2:3";
                 case "list":
                     return List();
                 case "stopclock":
                     _matches.ForEach(m => m.ClockStopped = true);
                     return "clock stopped";
+                case "leave":
+                    int leaving = 0;
+                    SEntity gone = t.Count > 1 && int.TryParse(t[1], out leaving)
+                        ? _matches.SelectMany(m => m.Entities).FirstOrDefault(x => x.Id == leaving) : null;
+                    if (gone == null)
+                    {
+                        return "no entity " + (t.Count > 1 ? t[1] : "") + " in a match";
+                    }
+                    Session hs = HumanSession(gone.Match);
+                    gone.Match.Entities.Remove(gone);
+                    gone.Match = null;
+                    if (hs != null)
+                    {
+                        hs.Post(() => hs.app.leaveWorld(leaving));
+                    }
+                    return "left";
                 case "kick":
                 case "drop":
                     if (s == null)
