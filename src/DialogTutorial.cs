@@ -26,11 +26,6 @@ public class DialogTutorial : UGUIDialogBase
 
     public void ResetAll()
     {
-        // The manager of a left scene may still call in after this dialog was destroyed.
-        if (this == null)
-        {
-            return;
-        }
         TutorialMask.gameObject.SetActive(false);
         TutorialArrow.gameObject.SetActive(false);
         TutorialTip.gameObject.SetActive(false);

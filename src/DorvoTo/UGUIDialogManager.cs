@@ -74,14 +74,7 @@ namespace DorvoTo
                 {
                     continue;
                 }
-                try
-                {
-                    dialog.OnChangeScene();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                dialog.OnChangeScene();
                 if ((_optionDic[pair.Key] & LoadOptions.NotDestory) == 0)
                 {
                     Destroy(dialog.gameObject);
