@@ -20,7 +20,7 @@ public partial class building_property_db_cs
         public float rotY;
     }
 
-    // One row of AreaData.csv: where an area lies in the world and on the UI.
+    // One row of AreaData.csv: where an area lies in the world.
     private class AreaRow
     {
         [CsvTitle("areaId")]
@@ -29,10 +29,6 @@ public partial class building_property_db_cs
         public float posX;
         [CsvTitle("posZ")]
         public float posZ;
-        [CsvTitle("uiPosX")]
-        public float uiPosX;
-        [CsvTitle("uiPosY")]
-        public float uiPosY;
     }
 
     /// <summary>
@@ -61,11 +57,9 @@ public partial class building_property_db_cs
         }
 
         areaPosDic.Clear();
-        areaUiShowPosDic.Clear();
         foreach (AreaRow row in GameDBConfig.LoadTable<AreaRow>("AreaData"))
         {
             areaPosDic[row.areaId] = new Vector3(row.posX, 0, row.posZ);
-            areaUiShowPosDic[row.areaId] = new Vector3(row.uiPosX, row.uiPosY, 0);
         }
     }
 }
