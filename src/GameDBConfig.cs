@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Text;
 using DorvoTo;
 using UnityEngine;
 
@@ -108,67 +107,21 @@ public class GameDBConfig : NormalSingleton<GameDBConfig>
         return rows;
     }
 
-    // Splits CSV text into rows of cells. A quoted cell may hold commas, line breaks and "" for a
-    // quote. Blank lines are skipped.
+    // Splits CSV text into rows of cells on line breaks and commas. Blank lines are skipped.
     private static List<List<string>> ParseCsv(string text)
     {
         List<List<string>> lines = new List<List<string>>();
-        List<string> cells = new List<string>();
-        StringBuilder cell = new StringBuilder();
-        bool quoted = false;
-        bool lineHasText = false;
-        for (int i = 0; i < text.Length; i++)
+        foreach (string line in text.Split('\n'))
         {
-            char ch = text[i];
-            if (quoted)
+            if (line.Trim().Length == 0)
             {
-                if (ch != '"')
-                {
-                    cell.Append(ch);
-                }
-                else if (i + 1 < text.Length && text[i + 1] == '"')
-                {
-                    cell.Append('"');
-                    i++;
-                }
-                else
-                {
-                    quoted = false;
-                }
                 continue;
             }
-            switch (ch)
+            List<string> cells = new List<string>();
+            foreach (string cell in line.Split(','))
             {
-                case '"':
-                    quoted = true;
-                    lineHasText = true;
-                    break;
-                case ',':
-                    cells.Add(cell.ToString().Trim());
-                    cell.Length = 0;
-                    lineHasText = true;
-                    break;
-                case '\r':
-                    break;
-                case '\n':
-                    if (lineHasText)
-                    {
-                        cells.Add(cell.ToString().Trim());
-                        lines.Add(cells);
-                    }
-                    cells = new List<string>();
-                    cell.Length = 0;
-                    lineHasText = false;
-                    break;
-                default:
-                    cell.Append(ch);
-                    lineHasText |= !char.IsWhiteSpace(ch);
-                    break;
+                cells.Add(cell.Trim());
             }
-        }
-        if (lineHasText)
-        {
-            cells.Add(cell.ToString().Trim());
             lines.Add(cells);
         }
         return lines;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 
 namespace KBEngine
@@ -517,52 +516,18 @@ namespace KBEngine
                 return rows;
             }
             string[] lines = File.ReadAllLines(path).Where(l => l.Trim().Length > 0).ToArray();
-            List<string> header = SplitCsv(lines[0]);
+            string[] header = lines[0].Split(',');
             foreach (string line in lines.Skip(1))
             {
-                List<string> cells = SplitCsv(line);
+                string[] cells = line.Split(',');
                 var row = new Dictionary<string, string>();
-                for (int i = 0; i < header.Count && i < cells.Count; i++)
+                for (int i = 0; i < header.Length && i < cells.Length; i++)
                 {
                     row[header[i].Trim()] = cells[i].Trim();
                 }
                 rows.Add(row);
             }
             return rows;
-        }
-
-        private static List<string> SplitCsv(string line)
-        {
-            var cells = new List<string>();
-            var cell = new StringBuilder();
-            bool quoted = false;
-            for (int i = 0; i < line.Length; i++)
-            {
-                char c = line[i];
-                if (c == '"')
-                {
-                    if (quoted && i + 1 < line.Length && line[i + 1] == '"')
-                    {
-                        cell.Append('"');
-                        i++;
-                    }
-                    else
-                    {
-                        quoted = !quoted;
-                    }
-                }
-                else if (c == ',' && !quoted)
-                {
-                    cells.Add(cell.ToString());
-                    cell.Clear();
-                }
-                else
-                {
-                    cell.Append(c);
-                }
-            }
-            cells.Add(cell.ToString());
-            return cells;
         }
 
         #endregion
@@ -572,7 +537,7 @@ namespace KBEngine
         // Runs one typed server line and returns a short reply.
         public string Command(string line)
         {
-            List<string> t = Tokenize(line);
+            List<string> t = PrefabLoader.Tokenize(line);
             if (t.Count == 0)
             {
                 return "";
@@ -749,40 +714,6 @@ namespace KBEngine
                 return dic;
             }
             return System.Convert.ChangeType(text, type, Inv);
-        }
-
-        private static List<string> Tokenize(string line)
-        {
-            var tokens = new List<string>();
-            var cur = new StringBuilder();
-            bool quoted = false, any = false;
-            foreach (char c in line)
-            {
-                if (c == '"')
-                {
-                    quoted = !quoted;
-                    any = true;
-                }
-                else if (char.IsWhiteSpace(c) && !quoted)
-                {
-                    if (any)
-                    {
-                        tokens.Add(cur.ToString());
-                    }
-                    cur.Clear();
-                    any = false;
-                }
-                else
-                {
-                    cur.Append(c);
-                    any = true;
-                }
-            }
-            if (any)
-            {
-                tokens.Add(cur.ToString());
-            }
-            return tokens;
         }
 
         private IEnumerable<SEntity> AllEntities()

@@ -1,5 +1,5 @@
 // Stand-in for Unity's prefab and scene serialization (plain): reads the project's .prefab text format
-// (see the team contract) into asset objects, and copies hierarchies for Instantiate.
+// (see the README) into asset objects, and copies hierarchies for Instantiate.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,30 +70,37 @@ namespace UnityEngine
             return roots;
         }
 
-        /// <summary>Splits on spaces; "double quoted" parts may hold spaces.</summary>
-        static List<string> Tokenize(string s)
+        /// <summary>Splits on white space; "double quoted" parts may hold spaces ("" is an empty token).</summary>
+        internal static List<string> Tokenize(string line)
         {
             var tokens = new List<string>();
-            var sb = new StringBuilder();
-            bool quoted = false;
-            foreach (char c in s + " ")
+            var cur = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in line)
             {
                 if (c == '"')
                 {
                     quoted = !quoted;
+                    any = true;
                 }
-                else if (c == ' ' && !quoted)
+                else if (char.IsWhiteSpace(c) && !quoted)
                 {
-                    if (sb.Length > 0)
+                    if (any)
                     {
-                        tokens.Add(sb.ToString());
+                        tokens.Add(cur.ToString());
                     }
-                    sb.Clear();
+                    cur.Clear();
+                    any = false;
                 }
                 else
                 {
-                    sb.Append(c);
+                    cur.Append(c);
+                    any = true;
                 }
+            }
+            if (any)
+            {
+                tokens.Add(cur.ToString());
             }
             return tokens;
         }
@@ -115,7 +122,17 @@ namespace UnityEngine
                 string member = key.Substring(dot + 1);
                 var f = t.GetField(member);
                 var p = t.GetProperty(member);
-                Assign(f?.FieldType ?? p.PropertyType, value, v => { if (f != null) f.SetValue(comp, v); else p.SetValue(comp, v); }, refs);
+                Assign(f?.FieldType ?? p.PropertyType, value, v =>
+                {
+                    if (f != null)
+                    {
+                        f.SetValue(comp, v);
+                    }
+                    else
+                    {
+                        p.SetValue(comp, v);
+                    }
+                }, refs);
                 return;
             }
             switch (key)
