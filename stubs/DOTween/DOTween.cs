@@ -88,20 +88,19 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping)
         {
-            return new Tweener(target, () => target.position, v => target.position = v, endValue, duration, snapping, false);
+            return new Tweener(target, () => target.position, v => target.position = v, endValue, duration, false);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tweener(target, () => target.localPosition, v => target.localPosition = v, endValue, duration,
-                false, false);
+            return new Tweener(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, false);
         }
 
         // As RotateMode.Fast: each axis takes the shorter way round.
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
         {
             return new Tweener(target, () => target.rotation.eulerAngles, v => target.rotation = Quaternion.Euler(v),
-                endValue, duration, false, true);
+                endValue, duration, true);
         }
     }
 }

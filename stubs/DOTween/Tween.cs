@@ -29,12 +29,22 @@ namespace DG.Tweening
         }
 
         // The target is a Transform destroyed since: the tween dies silently.
-        internal bool TargetGone => target is UnityEngine.Object o && o == null;
+        internal bool TargetGone
+        {
+            get
+            {
+                UnityEngine.Object o = target as UnityEngine.Object;
+                return (object)o != null && o == null;
+            }
+        }
 
-        internal bool Done => elapsed >= duration - Epsilon;
+        internal bool Done { get { return elapsed >= duration - Epsilon; } }
 
         // Moves the tween to time t (0..duration); false when it ended by an exception.
-        internal virtual bool Goto(float t) => true;
+        internal virtual bool Goto(float t)
+        {
+            return true;
+        }
 
         // Advances by dt; returns true when the tween is over (completed, killed or failed).
         internal bool Advance(float dt)
@@ -90,19 +100,17 @@ namespace DG.Tweening
         readonly Func<Vector3> _get;
         readonly Action<Vector3> _set;
         readonly Vector3 _end;
-        readonly bool _snapping;
         readonly bool _angles;
         Vector3 _start;
         bool _started;
 
         // angles: values are euler angles, each axis takes the shorter way round.
-        internal Tweener(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration,
-            bool snapping, bool angles) : base(duration, target)
+        internal Tweener(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration, bool angles)
+            : base(duration, target)
         {
             _get = get;
             _set = set;
             _end = end;
-            _snapping = snapping;
             _angles = angles;
         }
 
@@ -121,10 +129,6 @@ namespace DG.Tweening
                 d = new Vector3(Wrap(d.x), Wrap(d.y), Wrap(d.z));
             }
             Vector3 v = k >= 1f && !_angles ? _end : _start + d * k;
-            if (_snapping)
-            {
-                v = new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z));
-            }
             _set(v);
             return true;
         }
