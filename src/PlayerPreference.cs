@@ -54,7 +54,7 @@ public class PlayerPreference : NormalSingleton<PlayerPreference>
         set { PlayerPrefs.SetInt("Rate_State", value); }
     }
 
-    // Matches played so far
+    // Won matches that went on to the growth panel
     public int PlayTimeTrack
     {
         get { return PlayerPrefs.GetInt("PlayTimeTrack", 0); }
