@@ -36,7 +36,9 @@ namespace UnityEngine
             List<IPointerClickHandler> handlers = Handlers<IPointerClickHandler>(go);
             PointerEventData data = new PointerEventData { position = ScreenCentre };
             foreach (IPointerClickHandler h in handlers)
+            {
                 Try(() => h.OnPointerClick(data));
+            }
             return handlers.Count > 0;
         }
 
@@ -45,7 +47,9 @@ namespace UnityEngine
             GameObject go = FindActive(name);
             InputField input = go ? go.GetComponent<InputField>() : null;
             if (!input || !input.isActiveAndEnabled || !input.interactable)
+            {
                 return false;
+            }
             input.text = text;
             return true;
         }
@@ -55,20 +59,30 @@ namespace UnityEngine
         {
             GameObject go = FindActive(name);
             while (go && Handlers<IDragHandler>(go, false).Count == 0)
+            {
                 go = go.transform.parent ? go.transform.parent.gameObject : null;
+            }
             if (!go)
+            {
                 return false;
+            }
             PointerEventData data = new PointerEventData { position = ScreenCentre };
             foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(go, false))
+            {
                 Try(() => h.OnBeginDrag(data));
+            }
             for (int i = 1; i <= 5; i++)
             {
                 data.position = ScreenCentre + new Vector2(dx * i / 5, 0);
                 foreach (IDragHandler h in Handlers<IDragHandler>(go, false))
+                {
                     Try(() => h.OnDrag(data));
+                }
             }
             foreach (IEndDragHandler h in Handlers<IEndDragHandler>(go, false))
+            {
                 Try(() => h.OnEndDrag(data));
+            }
             return true;
         }
 
@@ -77,7 +91,9 @@ namespace UnityEngine
         {
             StringBuilder sb = new StringBuilder();
             foreach (GameObject root in Roots())
+            {
                 DumpCanvases(root.transform, sb);
+            }
             sb.Append("world:\n");
             Camera cam = Camera.main;
             if (cam)
@@ -86,25 +102,33 @@ namespace UnityEngine
                 sb.Append(string.Format(CultureInfo.InvariantCulture, "  camera ({0:F1}, {1:F1}, {2:F1}) rot ({3:F0}, {4:F0}, {5:F0})\n", p.x, p.y, p.z, r.x, r.y, r.z));
             }
             foreach (GameObject root in Roots())
+            {
                 DumpWorld(root.transform, sb);
+            }
             return sb.ToString();
         }
 
         static void DumpCanvases(Transform t, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy)
+            {
                 return;
+            }
             if (!t.GetComponent<Canvas>())
             {
                 for (int i = 0; i < t.childCount; i++)
+                {
                     DumpCanvases(t.GetChild(i), sb);
+                }
                 return;
             }
             for (int i = 0; i < t.childCount; i++)
             {
                 Transform dialog = t.GetChild(i);
                 if (!dialog.gameObject.activeSelf)
+                {
                     continue;
+                }
                 sb.Append(dialog.name).Append('\n');
                 DumpControls(dialog, sb);
             }
@@ -116,7 +140,9 @@ namespace UnityEngine
             {
                 Transform t = parent.GetChild(i);
                 if (!t.gameObject.activeSelf)
+                {
                     continue;
+                }
                 string line = null;
                 InputField input = t.GetComponent<InputField>();
                 Button button = t.GetComponent<Button>();
@@ -124,23 +150,35 @@ namespace UnityEngine
                 Text text = t.GetComponent<Text>();
                 Image image = t.GetComponent<Image>();
                 if (input)
+                {
                     line = " [input]: " + input.text;
+                }
                 else if (button)
+                {
                     line = " [button]" + (button.interactable ? "" : " (disabled)");
+                }
                 else if (slider)
+                {
                     line = " [slider]: " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
+                }
                 else if (text && text.text.Length > 0)
+                {
                     line = ": " + text.text.Replace("\n", " ");
+                }
                 else if (image && image.sprite)
                 {
                     // A row of like images (life bars) shows as one line with its count.
                     int n = 1;
                     for (; i + 1 < parent.childCount && SameImage(parent.GetChild(i + 1), image.sprite.name); i++)
+                    {
                         n++;
+                    }
                     line = " [image" + (n > 1 ? " x" + n : "") + "]: " + image.sprite.name;
                 }
                 if (line != null)
+                {
                     sb.Append("  ").Append(t.name).Append(line).Append('\n');
+                }
                 DumpControls(t, sb);
             }
         }
@@ -156,7 +194,9 @@ namespace UnityEngine
         static void DumpWorld(Transform t, StringBuilder sb)
         {
             if (!t.gameObject.activeSelf || t.GetComponent<Canvas>())
+            {
                 return;
+            }
             if (t.GetComponent<Collider>() || t.GetComponent<Renderer>())
             {
                 Vector3 p = t.position;
@@ -164,7 +204,9 @@ namespace UnityEngine
                 return;
             }
             for (int i = 0; i < t.childCount; i++)
+            {
                 DumpWorld(t.GetChild(i), sb);
+            }
         }
 
         // The last active object with that name, scene roots in order, depth first.
@@ -172,18 +214,26 @@ namespace UnityEngine
         {
             GameObject found = null;
             foreach (GameObject root in Roots())
+            {
                 FindLast(root.transform, name, ref found);
+            }
             return found;
         }
 
         static void FindLast(Transform t, string name, ref GameObject found)
         {
             if (!t.gameObject.activeSelf)
+            {
                 return;
+            }
             if (t.name == name)
+            {
                 found = t.gameObject;
+            }
             for (int i = 0; i < t.childCount; i++)
+            {
                 FindLast(t.GetChild(i), name, ref found);
+            }
         }
 
         // The enabled T components of go, or (when bubble) of the nearest object above it that has some.
@@ -191,9 +241,15 @@ namespace UnityEngine
         {
             List<T> list = new List<T>();
             for (; go && list.Count == 0; go = bubble && go.transform.parent ? go.transform.parent.gameObject : null)
+            {
                 foreach (Component c in go.GetComponents<Component>())
+                {
                     if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled))
+                    {
                         list.Add(h);
+                    }
+                }
+            }
             return list;
         }
 

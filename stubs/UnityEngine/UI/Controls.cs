@@ -51,7 +51,9 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData)
         {
             if (isActiveAndEnabled && interactable)
+            {
                 onClick.Invoke();
+            }
         }
     }
 

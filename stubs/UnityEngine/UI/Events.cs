@@ -15,7 +15,9 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (UnityAction call in _calls.ToArray())
+            {
                 call();
+            }
         }
     }
 }

@@ -18,8 +18,12 @@ namespace UnityEngine
             get
             {
                 foreach (Camera cam in FindObjectsOfType<Camera>())
+                {
                     if (cam.isActiveAndEnabled && cam.gameObject.tag == "MainCamera")
+                    {
                         return cam;
+                    }
+                }
                 return null;
             }
         }

@@ -45,21 +45,30 @@ namespace UnityEngine
         {
             List<BoxCollider> live = new List<BoxCollider>();
             foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+            {
                 if (c.enabled && c.gameObject.activeInHierarchy)
+                {
                     live.Add(c);
+                }
+            }
             live.Sort((a, b) => a.order.CompareTo(b.order));
             int n = live.Count;
             Vector3[] min = new Vector3[n], max = new Vector3[n];
             for (int i = 0; i < n; i++)
+            {
                 live[i].WorldBox(out min[i], out max[i]);
+            }
 
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             List<(Collider, Collider, string)> calls = new List<(Collider, Collider, string)>();
             for (int i = 0; i < n; i++)
+            {
                 for (int j = i + 1; j < n; j++)
                 {
                     if (!live[i].isTrigger && !live[j].isTrigger)
+                    {
                         continue;
+                    }
                     if (min[i].x < max[j].x && min[j].x < max[i].x && min[i].y < max[j].y && min[j].y < max[i].y
                         && min[i].z < max[j].z && min[j].z < max[i].z)
                     {
@@ -68,6 +77,7 @@ namespace UnityEngine
                         calls.Add((pair.Item1, pair.Item2, _touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter"));
                     }
                 }
+            }
             _touching = now;
 
             // Messages go out after all overlaps are known; one that deactivates an object stops later ones to it.
@@ -81,8 +91,12 @@ namespace UnityEngine
         static void Send(Collider to, Collider other, string message)
         {
             if (to && to.gameObject.activeInHierarchy)
+            {
                 foreach (MonoBehaviour b in to.gameObject.components.OfType<MonoBehaviour>().ToList())
+                {
                     b.Send(message, other);
+                }
+            }
         }
     }
 }
