@@ -52,6 +52,8 @@ public static class GameRun
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, content);
+        // Gone when the test run ends; a test may read it after its host run.
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(file);
         return file;
     }
 }
