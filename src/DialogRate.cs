@@ -119,6 +119,18 @@ public class DialogRate : UGUIDialogBase
         _nextAction = nextAction;
     }
 
+    // The caller's next logic runs once, when the dialog is closed.
+    public override void ShowDlg(bool bShow)
+    {
+        base.ShowDlg(bShow);
+        if (!bShow && _nextAction != null)
+        {
+            Action nextAction = _nextAction;
+            _nextAction = null;
+            nextAction();
+        }
+    }
+
     private void OnClickStarBtn(int curIndex)
     {
         for (int i = 0; i <= curIndex && i < _starBtnList.Count; i++)

@@ -45,6 +45,20 @@ public class SdkTests
         Assert.DoesNotContain("DialogRate", screens[3]);
     }
 
+    // Nothing in the game calls DialogRate.InitNextLogic: a caller's next step runs once the board is closed.
+    [Fact]
+    public void RateBoardRunsTheCallersNextLogicWhenClosed()
+    {
+        PlayerPrefs.FilePath = GameRun.NewPrefs();
+        Android.SDKAgent.OnlineParams["in_app_opts"] = "{rate_pop_type=1}";
+        DialogRate rate = MBSingleton<UGUIDialogManager>.Instance.GetInstance<DialogRate>();
+        int runs = 0;
+        rate.InitNextLogic(() => runs++);
+        rate.ShowPanel(true);
+        Assert.True(Player.Click("PanelRate_1"));
+        Assert.Equal(1, runs);
+    }
+
     // Nothing in the game changes to TestBattleScene; a caller reaches it through the scene manager.
     [Fact]
     public void J18_EnteringTestBattleSceneOpensItsDialog()
