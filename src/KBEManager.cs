@@ -288,7 +288,9 @@ public class KBEManager : MBSingleton<KBEManager>
 
     public void onEnterWorld(Entity entity)
     {
-        // Repeated enter events before the next tick produce only one onEnterWorld broadcast.
+        // Repeated enter events before the next tick produce only one onEnterWorld broadcast. A
+        // leave of the same entity still queued is dropped, so it is not broadcast after this enter.
+        toDeleteEntityList.RemoveAll(e => e.id == entity.id);
         if (!toCreateEntityList.Contains(entity))
         {
             toCreateEntityList.Add(entity);

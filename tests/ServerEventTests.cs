@@ -104,7 +104,7 @@ public class ServerEventTests
     }
 
     [Fact]
-    public void EnterLeaveQueueDropsRepeatedEntersAndSendsEntersFirst()
+    public void EnterLeaveQueueDropsRepeatedEntersAndLeavesUndoneByAnEnter()
     {
         List<string> seen = new List<string>();
         Messenger.Callback<Entity> onEnter = e => seen.Add("enter " + e.id);
@@ -119,11 +119,13 @@ public class ServerEventTests
         kbe.onEnterWorld(a);
         kbe.onEnterWorld(b);
         kbe.onEnterWorld(a);
+        kbe.onLeaveWorld(b);
         Player.Step(0.15f);
         kbe.StopUpdateEntities();
         Messenger.Instance.RemoveEventListener("onEnterWorld", onEnter);
         Messenger.Instance.RemoveEventListener("onLeaveWorld", onLeave);
 
-        Assert.Equal(new[] { "enter 901", "enter 902", "leave 901" }, seen);
+        // a left and came back within the tick: it stays in the world; b came and left: enter, then leave.
+        Assert.Equal(new[] { "enter 901", "enter 902", "leave 902" }, seen);
     }
 }
