@@ -96,17 +96,17 @@ public class TutorialManager : MBSingleton<TutorialManager>
 
     void OnDestroy()
     {
-        if (!CustomDefine.IsInTutorial)
+        // The listeners of this manager's own tutorial are removed; CurTutorialEntityType may
+        // already name the next one.
+        if (_curTutorialEntityType == TutorialEntityType.Car ||
+            _curTutorialEntityType == TutorialEntityType.Monster)
         {
-            if (CustomDefine.CurTutorialEntityType == TutorialEntityType.Car ||
-                CustomDefine.CurTutorialEntityType == TutorialEntityType.Monster)
-            {
-                NormalSingleton<Messenger>.Instance.RemoveEventListener<BuildingControl>("BuildingDestroyByPlayerHit", OnBuildingDestroyByHit);
-            }
-            else if (CustomDefine.CurTutorialEntityType == TutorialEntityType.Shop)
-            {
-                NormalSingleton<Messenger>.Instance.AddEventListener("onDragNext", OnCompleteDragMask);
-            }
+            NormalSingleton<Messenger>.Instance.RemoveEventListener<BuildingControl>("BuildingDestroyByPlayerHit", OnBuildingDestroyByHit);
+            NormalSingleton<Messenger>.Instance.RemoveEventListener("onTimeOver", OnTimeOver);
+        }
+        else if (_curTutorialEntityType == TutorialEntityType.Shop)
+        {
+            NormalSingleton<Messenger>.Instance.RemoveEventListener("onDragNext", OnCompleteDragMask);
         }
     }
 

@@ -10,7 +10,8 @@ public class TutorialTests
     private const string Shop = Monster + "; click ButtonGameOverToMain; wait 3; screen; click ButtonCar; click TutorialMask; wait 1; screen; "
         + "drag ImgSliderShop -300; wait 1; screen; key; wait 2; click ButtonShopToHome; wait 1";
     private const string Car = Shop + "; click ButtonJoin; wait 2; key; wait 6; key; wait 4; click ButtonLeft; click TutorialMask; "
-        + "wait 3; click ButtonLeft; click TutorialMask; wait 4; screen; wait 9; screen; click ButtonGameOverToMain; wait 2; click ButtonJoin; wait 8; screen";
+        + "wait 3; click ButtonLeft; click TutorialMask; wait 4; screen; wait 9; screen; click ButtonGameOverToMain; wait 2; click ButtonJoin; wait 8; screen; "
+        + "wait 4; server stopclock; server call player setGameTime 0; wait 0.1; click ButtonLeft; wait 1; screen; wait 1; screen";
 
     private static string[] Screens(string output)
     {
@@ -71,5 +72,8 @@ public class TutorialTests
         Assert.Contains("NeedTutorise\ti\t0", File.ReadAllText(prefs));
         Assert.Contains("TextTrueTeam: Monster  Team", screens[10]);
         Assert.DoesNotContain("DialogTutorial", screens[10]);
+        // The time-over of a real match reaches no tutorial manager left behind: the player still turns.
+        UnityEngine.Vector3 moved = GameRun.Pos(screens[12], "monster_1_1") - GameRun.Pos(screens[11], "monster_1_1");
+        Assert.True(moved.x < -1.5f && System.Math.Abs(moved.z) < 0.5f);
     }
 }
