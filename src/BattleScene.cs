@@ -79,9 +79,9 @@ public class BattleScene : BaseScene
                 Dictionary<int, BuildingControl> tmpMapDic = new Dictionary<int, BuildingControl>();
                 toFindMapId = entry.Key;
                 // Position slot 4 is never used: at counter 4 the slot 5 position is taken
-                // instead. So in iteration order, maps take areaPosDic[0], [1], [2], [3] and then
-                // [5].
-                Vector3 toReferPos = (mapCounter == 4) ? posDic[++mapCounter] : posDic[mapCounter++];
+                // instead. So in iteration order, maps take areaPosDic[0], [1], [2], [3], then
+                // [5], [6] and on.
+                Vector3 toReferPos = (mapCounter == 4) ? posDic[(mapCounter += 2) - 1] : posDic[mapCounter++];
                 // Starts with every building in the map definition; ids listed in MapIdDic are
                 // removed below. Whatever remains is drawn as a ruin effect instead of a building.
                 List<int> unLoadBuildingIdList = new List<int>();
@@ -103,9 +103,10 @@ public class BattleScene : BaseScene
                     {
                         unLoadBuildingIdList.Remove(toLoadBuildingId);
                         toGetBuildingProp = mapInfoDic[toFindMapId].BuildingInfoList[toLoadBuildingId];
+                        // Each map building gets its own id, negative so it never meets a server entity's id.
                         var newBuilding = (BuildingControl)MBSingleton<EntityManager>.Instance.AddEntityByType(toGetBuildingProp.modelId,
                                 new Vector3(toReferPos.x+toGetBuildingProp.posX,0,toReferPos.z+toGetBuildingProp.posZ),
-                                toFindMapId*toLoadBuildingId*toGetBuildingProp.modelId,
+                                -(toFindMapId * 1000 + toLoadBuildingId),
                                 toGetBuildingProp.rotY);
 
                         if (null==newBuilding)

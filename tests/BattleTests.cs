@@ -43,7 +43,7 @@ public class BattleTests
         Assert.Contains("TextCountDownTips: 2", s[2]);
         Assert.Contains("TextCountDownTips: 1", s[3]);
         // Every map building is there, each with its own id.
-        List<string> buildings = Regex.Matches(entered, @"  (building_\d+_\d+) ").Select(m => m.Groups[1].Value).ToList();
+        List<string> buildings = Regex.Matches(entered, @"  (building_\d+_-?\d+) ").Select(m => m.Groups[1].Value).ToList();
         Assert.Equal(20, buildings.Distinct().Count());
         Assert.Equal(new UnityEngine.Vector3(-20, 0, -18), GameRun.Pos(entered, "monster_1_"));
         string later = s.Last();

@@ -16,7 +16,7 @@ public class ServerEventTests
 
     static int Buildings(string screen)
     {
-        return Regex.Matches(screen, @"^  building_\d+_\d+ ", RegexOptions.Multiline).Count;
+        return Regex.Matches(screen, @"^  building_\d+_-?\d+ ", RegexOptions.Multiline).Count;
     }
 
     [Fact]
