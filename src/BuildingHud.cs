@@ -46,7 +46,7 @@ public class BuildingHud : MonoBehaviour
 		transform.rectTransform().sizeDelta = new Vector2(240, 200);
 
         // The first placement snaps; Update then eases toward the target.
-        targetPos = _uiCamera.ScreenToWorldPoint(_worldCamera.WorldToScreenPoint(_buildingControlTransform.position)) + ScreenOffset + _worldCamera.transform.position;
+        targetPos = _uiCamera.ScreenToWorldPoint(_worldCamera.WorldToScreenPoint(_buildingControlTransform.position)) + ScreenOffset;
         transform.position = new Vector3(targetPos.x, targetPos.y, 0);
 
 		// Each frame moves half the remaining distance.

@@ -524,11 +524,15 @@ public class DialogBattle : UGUIDialogBase
                  MBSingleton<HQAudioPlayer>.Instance.PlaySoundById(10009u);
         }
 
-        DOVirtual.DelayedCall(2.0f, () =>
+        // A newer message restarts the hide timer, so it is shown its full two seconds.
+        _battleMsgTween.Kill();
+        _battleMsgTween = DOVirtual.DelayedCall(2.0f, () =>
         {
             PanelBattleMsg.gameObject.SetActive(false);
         });
     }
+
+    private Tween _battleMsgTween;
 
     private void UpdateDestroyProgress()
     {
@@ -659,7 +663,7 @@ public class DialogBattle : UGUIDialogBase
     {
         if (_lastTipTween != null)
         {
-            DOTween.Kill(_lastTipTween);
+            _lastTipTween.Kill();
         }
         FirstShowOperationTip();
         NormalSingleton<Messenger>.Instance.BroadCastEventMsg("GAME_BEGIN");
@@ -777,7 +781,7 @@ public class DialogBattle : UGUIDialogBase
 
         _targetPosList.Clear();
         _targetPosList.AddRange(monsterPosInfos);
-        if (CustomDefine.IsInTutorial)
+        if (CustomDefine.IsInTutorial && _arrowUiInfoList.Count == 0)
         {
             InitArrowUiInfo();
 

@@ -14,12 +14,6 @@ namespace DG.Tweening
             return new Sequence();
         }
 
-        // The game passes the tween itself.
-        public static void Kill(object tween)
-        {
-            (tween as Tween).Kill();
-        }
-
         internal static void Add(Tween t)
         {
             if (_driver == null)
