@@ -97,14 +97,14 @@ public class PlayerControl : EntityBase {
     }
 
 	void OnDestroy(){
-		if (init == false) {
-			return;
-		}
-
 		NormalSingleton<Messenger>.Instance.RemoveEventListener<int>("PlayerSwerve", PlayerSwerve);
 		NormalSingleton<Messenger>.Instance.RemoveEventListener("ReqAccelerate", ReqAccelerate);
 		NormalSingleton<Messenger>.Instance.RemoveEventListener ("GAME_BEGIN",OnGameOn);
 		NormalSingleton<Messenger>.Instance.RemoveEventListener ("BACK_TO_MAIN_SCENE",OnMainPlayerReEnterWorld);
+
+		if (init == false) {
+			return;
+		}
 
         if (SelfPlayerHud) {
 			GameObject.Destroy(SelfPlayerHud.gameObject);
@@ -304,7 +304,11 @@ public class PlayerControl : EntityBase {
             ShowHurtState(true);
         }
 		SelfAnimatorControl.PlayAnimation (false);
-
+        // A forced turn still running would revive the player mid-knockback.
+        if (_lastRotateSeq != null)
+        {
+            _lastRotateSeq.Kill();
+        }
 
 		// Normalize yields zero when destPos equals the current position, so the knockback then
 		// hops in place.
@@ -369,6 +373,7 @@ public class PlayerControl : EntityBase {
     /// </summary>
     /// <param name="direction">左 < 0,右 > 0</param>
     private float _curRot;
+    private Sequence _lastRotateSeq;
     public void forceRotate(int direction)
 	{
         if (!IsAlive)
@@ -390,7 +395,7 @@ public class PlayerControl : EntityBase {
         // Keeps the player dead for the 0.25 s turn. This stops Update movement, swerves and
         // further forced turns until the tween completes.
         IsAlive = false;
-        DOTween.Sequence().Append(transform.DORotate(_curRot * Vector3.up, 0.25f)).OnComplete(() =>
+        _lastRotateSeq = DOTween.Sequence().Append(transform.DORotate(_curRot * Vector3.up, 0.25f)).OnComplete(() =>
         {
             IsAlive = true;
 
@@ -572,6 +577,8 @@ public class PlayerControl : EntityBase {
         currentTime = lastTime = Time.time;
         transform.position = orignalPos;
         transform.rotation = Quaternion.Euler(originalRot);
+        // Turns outside the tutorial add to _curRot, so it starts from the spawn heading.
+        _curRot = originalRot.y;
         Debug.Log("originalrot is"+originalRot);
     }
 

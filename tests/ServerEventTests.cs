@@ -72,7 +72,8 @@ public class ServerEventTests
     public void ReconnectGoesStraightBackIntoTheMatchWithItsMap()
     {
         string[] s = GameRun.Play(GameRun.NewPrefs(Prefs),
-            "wait 3; click ButtonJoin; wait 12; screen; server drop; wait 1; screen; wait 3; screen; wait 14; screen", "--match", "20").Split("> screen");
+            "wait 3; click ButtonJoin; wait 12; click ButtonLeft; wait 1; screen; server drop; wait 1; screen; wait 3; screen; "
+            + "click ButtonRight; wait 1; screen; wait 13; screen", "--match", "20").Split("> screen");
 
         Assert.Contains("reconnect_success", s[1]);
         Assert.Contains("PlayerNameText: Player", s[2]);
@@ -81,9 +82,36 @@ public class ServerEventTests
         Assert.Equal(Buildings(s[1]), Buildings(s[2]));
         Assert.Contains("center_building_7", s[3]);
         Assert.Contains("car_1_6", s[3]);
+        // It re-entered facing -x, as it left: a right turn from there heads along +z (x only held at the -28 bound).
+        Vector3 turned = GameRun.Pos(s[4], "monster_1_1") - GameRun.Pos(s[3], "monster_1_1");
+        Assert.True(turned.z > 1.5f && turned.x < 1f);
         // The left dialog's watchdog does not throw the client out again: the match ends with its result.
-        Assert.Contains("TextGameOver: CAR TEAM WIN", s[4]);
+        Assert.Contains("TextGameOver: CAR TEAM WIN", s[5]);
         Assert.DoesNotContain("disconnect from battle scene", string.Join("", s));
+    }
+
+    // J8 in process: the team tip panel's 3 s tip loop ends when the game begins (the panel is hidden then).
+    [Fact]
+    public void TipLoopStopsWhenTheGameBegins()
+    {
+        // A fresh app: no login done yet (another in-process test may have logged in).
+        CustomDefine.IsLoginNow = false;
+        PlayerPrefs.FilePath = GameRun.NewPrefs(Prefs);
+        GameServer server = new GameServer("127.0.0.1", 20033);
+        new GameObject("GameMain").AddComponent<GameMain>().ServerPort = 20033;
+        Player.Step(3);
+        Player.Click("ButtonJoin");
+        Player.Step(10);
+        UIText tip = MBSingleton<UGUIDialogManager>.Instance.GetInstance<DialogBattle>().TextDescriptionTip;
+        string shown = tip.Text;
+        Player.Step(4);
+        string later = tip.Text;
+        // The next in-process test finds no match going on and logs in anew.
+        server.Command("stopclock");
+        MBSingleton<HQSceneManager>.Instance.ChangeScene<MainScene>();
+        Player.Step(1);
+        CustomDefine.IsLoginNow = false;
+        Assert.Equal(shown, later);
     }
 
     [Fact]
