@@ -257,7 +257,6 @@ public class BattleScene : BaseScene
     {
         if (Entity_AOI_Info_Dic.ContainsKey(entity.id))
         {
-            PlayerControl asd = Entity_AOI_Info_Dic[entity.id] as PlayerControl;
             (Entity_AOI_Info_Dic[entity.id] as PlayerControl).ForceMov(destPos);
         }
     }
@@ -496,7 +495,7 @@ public class BattleScene : BaseScene
             //如果销毁的是自己，则弹出死亡面板
             if (isMainPlayer)
             {
-                (MBSingleton<UGUIDialogManager>.Instance.GetInstance<DialogBattle>() as DialogBattle).ShowDeathPanel();
+                MBSingleton<UGUIDialogManager>.Instance.GetInstance<DialogBattle>().ShowDeathPanel();
             }
         }
     }
