@@ -158,8 +158,7 @@ public class TutorialManager : MBSingleton<TutorialManager>
                         // When the enemy survives a hit, the player turns and the enemy is shoved
                         // 2 units along the player's forward.
                         _tutorialMainPlayer.forceRotate(1);
-                        PlayerControl entityControl = (PlayerControl) entityBase;
-                        entityControl.ForceMov((entityControl.SelfPosition + _tutorialMainPlayer.transform.forward * 2));
+                        playerControl.ForceMov(playerControl.SelfPosition + _tutorialMainPlayer.transform.forward * 2);
                     }
 
                 }
@@ -316,8 +315,7 @@ public class TutorialManager : MBSingleton<TutorialManager>
         }
 
         _enemyPlayerControl = (PlayerControl) enemyEntityBase;
-        // Maps Monster to 1 and Car to 2, the same mapping used for the main player.
-        _enemyPlayerControl.SelfEntityType = (EnumDefine.EntityType)(entityType == TutorialEntityType.Monster ? 1 : 2);
+        _enemyPlayerControl.SelfEntityType = entityType == TutorialEntityType.Monster ? EnumDefine.EntityType.Monster : EnumDefine.EntityType.Car;
         InitTutorialEnemy(_enemyPlayerControl);
         // Keyed by ModelId. Dictionary.Add throws if that key is already present.
         _toDetectEntityBaseDic.Add(_enemyPlayerControl.ModelId, _enemyPlayerControl);
@@ -340,7 +338,7 @@ public class TutorialManager : MBSingleton<TutorialManager>
                 MBSingleton<EntityManager>.Instance.AddEntityByType(_mainPlayerModelId, new Vector3(0, 0, 6.8f), 5, 90f);
         }
         _tutorialMainPlayer = (PlayerControl) mainPlayerEntityBase;
-        _tutorialMainPlayer.SelfEntityType = (EnumDefine.EntityType) (curTutorialEntityType == TutorialEntityType.Monster ? 1 : 2);
+        _tutorialMainPlayer.SelfEntityType = curTutorialEntityType == TutorialEntityType.Monster ? EnumDefine.EntityType.Monster : EnumDefine.EntityType.Car;
        
 
         InitTutorialMainPlayer(_tutorialMainPlayer, curTutorialEntityType);
@@ -406,13 +404,13 @@ public class TutorialManager : MBSingleton<TutorialManager>
             float speed = curTutorialEntityType == TutorialEntityType.Car
                 ? carOriginalSpeed
                 : monsterOriginalSpeed;
-            int entityType = curTutorialEntityType == TutorialEntityType.Car ? 1 : 2;
+            int hp = curTutorialEntityType == TutorialEntityType.Car ? 1 : 2;
 
 
             mainPlayer.SelfModel.InitProperty(
                 mainPlayer.GetComponentInChildren<Renderer>().material,
                 speed,
-                entityType, 0, 2, 3);
+                hp, 0, 2, 3);
             // Gives 3 for the car (300 / 100) and 2 for the monster (200 / 100).
             mainPlayer.OrignalSpeed = speed/100;
             mainPlayer.CreatePlayerHud();
