@@ -22,7 +22,7 @@ public class ShopManager : MBSingleton<ShopManager>
     public List<PlayerModelInfo> MonsterModelList=new List<PlayerModelInfo>();
 
     /// <summary>
-    /// The z spacing between consecutive shop models. InitPlayerModel hard-codes the same 10.
+    /// The z spacing between consecutive shop models.
     /// </summary>
     public const int Model_Space = 10;
 
@@ -118,9 +118,7 @@ public class ShopManager : MBSingleton<ShopManager>
                 {
                     tempTransform.localScale = Vector3.one * 5.47f;
 
-                    // The -10 must stay equal to Model_Space, or ShowModelByIndex will stop
-                    // landing on a model.
-                    tempTransform.localPosition = new Vector3(0, 0.02f, -10 * indexBase);
+                    tempTransform.localPosition = new Vector3(0, 0.02f, -Model_Space * indexBase);
                     tempTransform.rotation = Quaternion.Euler(0, -55, 0);
 
                     // The index advances only when a spawn succeeds, so positions stay contiguous
@@ -144,7 +142,7 @@ public class ShopManager : MBSingleton<ShopManager>
                 {
                     tempTransform.localScale = Vector3.one * 7.5f;
 
-                    tempTransform.localPosition = new Vector3(0, 0.18f, -10 * indexBase);
+                    tempTransform.localPosition = new Vector3(0, 0.18f, -Model_Space * indexBase);
                     tempTransform.rotation = Quaternion.Euler(0, -55, 0);
                     carIndex++;
 
