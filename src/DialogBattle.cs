@@ -652,7 +652,7 @@ public class DialogBattle : UGUIDialogBase
         }
         //设置时间
 
-        _currentTimeSpan = new TimeSpan(0, 0, Convert.ToInt32(gameTime));
+        _currentTimeSpan = new TimeSpan(0, 0, gameTime);
         string timeMinute = _currentTimeSpan.Minutes > 9 ? string.Empty + _currentTimeSpan.Minutes : "0" + _currentTimeSpan.Minutes;
         string timeSecond = _currentTimeSpan.Seconds > 9 ? string.Empty + _currentTimeSpan.Seconds : "0" + _currentTimeSpan.Seconds;
 
@@ -856,7 +856,7 @@ public class DialogBattle : UGUIDialogBase
             tmpArrowUiInfo.gameObject.SetActive(true);
             _direction = _direction.normalized;
 
-            _angle = 57.29578f * Mathf.Atan2(_direction.z, _direction.x);
+            _angle = Mathf.Rad2Deg * Mathf.Atan2(_direction.z, _direction.x);
 
 
 
@@ -1127,7 +1127,7 @@ public class DialogBattle : UGUIDialogBase
         _centerBuildingArrowInfo.gameObject.SetActive(true);
         _direction = _direction.normalized;
 
-        _angle = 57.29578f * Mathf.Atan2(_direction.z, _direction.x);
+        _angle = Mathf.Rad2Deg * Mathf.Atan2(_direction.z, _direction.x);
 
 
         if (CustomDefine.IsInTutorial)

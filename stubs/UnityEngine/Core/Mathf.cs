@@ -7,6 +7,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = (float)Math.PI / 180f;
+        public const float Rad2Deg = 1f / Deg2Rad;
 
         public static bool Approximately(float a, float b)
         {
