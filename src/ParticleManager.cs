@@ -153,7 +153,7 @@ public class ParticleManager : MBSingleton<ParticleManager>
     public void PlayAccelerateEffect(EntityType entityType, Transform parenTransform, int continueTime)
     {
         Transform toPlayTran = null;
-        Vector3 _trueRotation = Vector3.zero;
+        Vector3 truePosition = Vector3.zero;
         // Only Car and Monster spawn an effect. Any other type leaves toPlayTran null, so this
         // method must only be called for those two.
         switch (entityType)
@@ -162,7 +162,7 @@ public class ParticleManager : MBSingleton<ParticleManager>
                 // Spawned under the entity so the effect follows it.
                 toPlayTran = _particlePool.Spawn(_effectList[(int)EffectType.qichejiashu], parenTransform);
                 HQAudioPlayer.Instance.PlaySoundById(10006, null);
-                _trueRotation = Vector3.forward;
+                truePosition = Vector3.forward;
                 break;
             case EntityType.Monster:
                 toPlayTran = _particlePool.Spawn(_effectList[(int)EffectType.guaishoujiasu], parenTransform);
@@ -172,11 +172,11 @@ public class ParticleManager : MBSingleton<ParticleManager>
 
         //计算贴图特效缩放值
         BoxCollider c = parenTransform.GetComponent<BoxCollider>();
-        float Temp = Mathf.Max(c.size.x, c.size.y, c.size.z);
-        toPlayTran.localScale = Vector3.one * Temp;
+        float scaleValue = Mathf.Max(c.size.x, c.size.y, c.size.z);
+        toPlayTran.localScale = Vector3.one * scaleValue;
 
-        // Zero local position places the effect at the parent's origin.
-        DoEffect(toPlayTran, _trueRotation, Vector3.zero, continueTime);
+        // The position is local: the car's effect one unit ahead, the monster's at the parent's origin.
+        DoEffect(toPlayTran, truePosition, Vector3.zero, continueTime);
     }
     #endregion
 
@@ -249,15 +249,13 @@ public class ParticleManager : MBSingleton<ParticleManager>
     int getRandomXiaoRenType()
     {
         // The int Range excludes its max, hence +1: Range(5, 10) yields 5..9.
-        int ranNumber = UnityEngine.Random.Range((int)EffectType.xiaoren_hong, (int)EffectType.xiaoren_qing + 1);
-        return ranNumber;
+        return UnityEngine.Random.Range((int)EffectType.xiaoren_hong, (int)EffectType.xiaoren_qing + 1);
     }
 
     int getRandomRuinType()
     {
         // Range(11, 14) yields 11, 12 or 13.
-        int ranNumber = UnityEngine.Random.Range((int)EffectType.fragments01, (int)EffectType.fragments03 + 1);
-        return ranNumber;
+        return UnityEngine.Random.Range((int)EffectType.fragments01, (int)EffectType.fragments03 + 1);
     }
 
     /// <summary>
