@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// J8, J9, J10, J12, J19, J20: a match played through the host as a user would.
+// A match played through the host as a user would.
 public class BattleTests
 {
     const string Join = "wait 3; type InputFieldPlayerName Bob; click ButtonJoin";
@@ -31,7 +31,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J8_EnteringShowsMapTeamTipCountdownThenThePlayerMovesFollowed()
+    public void EnteringShowsMapTeamTipCountdownThenThePlayerMovesFollowed()
     {
         List<string> s = ScreensOf(Run(Join + "; wait 4.5; screen; click ButtonNextTip; screen; " + Screens(2, 1) + "; wait 4; screen", 30));
         string entered = s[0];
@@ -54,7 +54,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J9_TurnStaysInBoundsAndBoostCoolsDown()
+    public void TurnStaysInBoundsAndBoostCoolsDown()
     {
         string output = Run(Join + "; wait 9; click ButtonAccelerate; wait 0.2; screen; wait 1; screen; wait 2; screen; wait 1; screen; "
                             + "click ButtonLeft; wait 1; screen; wait 4; screen; wait 5.5; screen", 40);
@@ -75,7 +75,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J10_DrivingIntoBuildingsSmashesThemAndRaisesWarnings()
+    public void DrivingIntoBuildingsSmashesThemAndRaisesWarnings()
     {
         // The car drives north, west, south and east through ten buildings.
         string route = "wait 11.75; click ButtonLeft; wait 13.2; click ButtonLeft; wait 8.1; click ButtonLeft; " + Screens(14, 1);
@@ -97,7 +97,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J12_ResultRanksGrowthPanelAndBackToMain()
+    public void ResultRanksGrowthPanelAndBackToMain()
     {
         string prefs = GameRun.NewPrefs("NeedTutorise\ti\t0\n");
         string output = Run(Join + "; wait 28; screen; click PanelResult; screen; click ButtonBack; wait 2; screen; click ButtonJoin; wait 28; screen; "
@@ -118,7 +118,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J19_EverySoundPlayedIsInTheAudioTable()
+    public void EverySoundPlayedIsInTheAudioTable()
     {
         string output = Run(Join + "; wait 9; click ButtonAccelerate; server call player onDisable 2; server call player onDisable 3; "
                             + "server call 1 forceMov -20 0 0; wait 12", 15);
@@ -128,7 +128,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J20_TheCenterBuildingsHudShowsItsHpBars()
+    public void TheCenterBuildingsHudShowsItsHpBars()
     {
         List<string> s = ScreensOf(Run(Join + "; wait 10; screen; server set 7 Hp 1; wait 0.2; screen; server set 7 Hp 2; wait 0.2; screen", 30));
         // Only the center building has HP in the table (3); the map buildings' HUDs show none.

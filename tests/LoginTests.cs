@@ -12,14 +12,14 @@ public class InProcessGame
 {
 }
 
-// J1 start and login, J2 the login panel, J17 kick and drop.
+// Start and login, the login panel, kick and drop.
 [Collection("InProcessGame")]
 public class LoginTests
 {
     const string NoTutorial = "NeedTutorise\ti\t0\n";
 
     [Fact]
-    public void J1_StartShowsConnectingThenTheGuestLogsIntoMainScene()
+    public void StartShowsConnectingThenTheGuestLogsIntoMainScene()
     {
         string output = GameRun.Play(GameRun.NewPrefs(), "wait 0.03; screen; wait 3; screen");
         string[] screens = output.Split("> screen\n").Skip(1).ToArray();
@@ -30,7 +30,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void J17_KickAndDropGoBackToLoginAndLogInAgain()
+    public void KickAndDropGoBackToLoginAndLogInAgain()
     {
         // The kick's message and the closed connection come a frame apart: the login starts a frame later.
         string output = GameRun.Play(GameRun.NewPrefs(NoTutorial), "wait 1; server kick; wait 0.03; wait 0.03; wait 0.03; screen; wait 1; screen; "

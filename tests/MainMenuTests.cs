@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The main menu and its shop (J3 to J7), driven through the host as a user would.
+// The main menu and its shop, driven through the host as a user would.
 public class MainMenuTests
 {
     const string NoTutorial = "NeedTutorise\ti\t0\n";
@@ -15,7 +15,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J3_JoinChecksTheNameMatchesAndEntersBattle()
+    public void JoinChecksTheNameMatchesAndEntersBattle()
     {
         // The chosen monster (the first match is on the monster team) is not owned yet.
         string prefs = GameRun.NewPrefs(NoTutorial + "PlayerName\ts\tAnn\nPlayerMonsterModelId\ti\t30002\n");
@@ -40,7 +40,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J4_ShopBrowsesModelsWithTheShopCamera()
+    public void ShopBrowsesModelsWithTheShopCamera()
     {
         string[] s = Screens(GameRun.NewPrefs(NoTutorial), "wait 3; click ButtonCar; wait 0.5; screen; "
             + "drag ImgSliderShop -200; wait 0.1; screen; drag ImgSliderShop -200; wait 0.1; screen; drag ImgSliderShop 200; wait 0.1; screen; "
@@ -62,7 +62,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J5_SelectingAnOwnedModelStoresIt()
+    public void SelectingAnOwnedModelStoresIt()
     {
         string prefs = GameRun.NewPrefs(NoTutorial);
         string[] s = Screens(prefs, "wait 3; click ButtonCar; drag ImgSliderShop -200; click ButtonBuy; wait 0.1; screen; "
@@ -76,7 +76,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J6_BuyingFollowsGoldAndPrice()
+    public void BuyingFollowsGoldAndPrice()
     {
         string output = GameRun.Play(GameRun.NewPrefs(NoTutorial), "wait 3; click ButtonCar; drag ImgSliderShop -200; screen; "
             + "click ButtonBuy; wait 0.1; screen; click ButtonBuy; drag ImgSliderShop -200; screen; "
@@ -101,7 +101,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void J7_SettingButtonOpensTheSettingDialog()
+    public void SettingButtonOpensTheSettingDialog()
     {
         string[] s = Screens(GameRun.NewPrefs(NoTutorial), "wait 3; click ButtonSetting; wait 0.1; screen; click ButtonSettingClose; wait 0.1; screen");
         Assert.Contains("DialogSetting\n  TextSettingTitle: SETTINGS", s[0]);

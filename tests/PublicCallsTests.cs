@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J21: the two public helpers, called as a caller outside the game would.
+// The two public helpers, called as a caller outside the game would.
 public class PublicCallsTests
 {
     [Fact]

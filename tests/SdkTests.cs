@@ -4,7 +4,7 @@ using DorvoTo;
 using UnityEngine;
 using Xunit;
 
-// J14 rate dialog, J15 SDK, J18 test battle scene.
+// The rate dialog, the SDK, the test battle scene.
 [Collection("InProcessGame")]
 public class SdkTests
 {
@@ -14,7 +14,7 @@ public class SdkTests
         + "click PanelResult; wait 1; click ButtonToGrowthPanel; wait 1";
 
     [Fact]
-    public void J15_SdkInitPauseResumeEventsAndInterstitialEverySecondPlay()
+    public void SdkInitPauseResumeEventsAndInterstitialEverySecondPlay()
     {
         string prefs = GameRun.NewPrefs("NeedTutorise\ti\t0\nPlayTimeTrack\ti\t1\n");
         string output = GameRun.Play(prefs, "wait 1; pause; resume; click ButtonCar; wait 1; drag ImgSliderShop -300; "
@@ -30,7 +30,7 @@ public class SdkTests
     }
 
     [Fact]
-    public void J14_FirstWinOpensRateBoardFeedbackMailAndFirstRatingBonus()
+    public void FirstWinOpensRateBoardFeedbackMailAndFirstRatingBonus()
     {
         string prefs = GameRun.NewPrefs("NeedTutorise\ti\t0\n");
         string output = GameRun.Play(prefs, WinToGrowth + "; screen; click ButtonIdea; click ButtonRate; wait 1; screen; "
@@ -61,7 +61,7 @@ public class SdkTests
 
     // Nothing in the game changes to TestBattleScene; a caller reaches it through the scene manager.
     [Fact]
-    public void J18_EnteringTestBattleSceneOpensItsDialog()
+    public void EnteringTestBattleSceneOpensItsDialog()
     {
         PlayerPrefs.FilePath = GameRun.NewPrefs("NeedTutorise\ti\t0\n");
         new GameObject("GameMain").AddComponent<GameMain>().ServerPort = 20099;

@@ -8,7 +8,7 @@ using KBEngine;
 using UnityEngine;
 using Xunit;
 
-// J11 (what the server makes happen in a battle) and J16 (reconnect), made to happen by typed server lines.
+// What the server makes happen in a battle, and reconnect, made to happen by typed server lines.
 [Collection("InProcessGame")]
 public class ServerEventTests
 {
@@ -90,7 +90,7 @@ public class ServerEventTests
         Assert.DoesNotContain("disconnect from battle scene", string.Join("", s));
     }
 
-    // J8 in process: the team tip panel's 3 s tip loop ends when the game begins (the panel is hidden then).
+    // In process: the team tip panel's 3 s tip loop ends when the game begins (the panel is hidden then).
     [Fact]
     public void TipLoopStopsWhenTheGameBegins()
     {

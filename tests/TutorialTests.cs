@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// J13: a new player's four tutorials, played from a fresh start as a user would.
+// A new player's four tutorials, played from a fresh start as a user would.
 public class TutorialTests
 {
     private const string Welcome = "wait 3; screen; key; wait 2; screen";
