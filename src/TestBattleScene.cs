@@ -14,9 +14,9 @@ public class TestBattleScene : BaseScene
     override public void OnEnterScene()
 	{
         // Opens the battle test dialog as part of this scene.
-        var dialog = MBSingleton<UGUIDialogManager>.Instance.GetInstance<DialogBattleTest>(true, LoadOptions.BelongToScene | LoadOptions.NotDestory);
+        MBSingleton<UGUIDialogManager>.Instance.GetInstance<DialogBattleTest>(true, LoadOptions.BelongToScene | LoadOptions.NotDestory);
 
-        GameObject game = new GameObject();
+        new GameObject();
 	}
 
 	override public void OnLeaveScene()
